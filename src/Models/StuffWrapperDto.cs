@@ -1,0 +1,7 @@
+namespace SymeNia.Models
+{
+    public class StuffWrapperDto
+    {
+        public StuffDto AllStuff { get; set; }
+    }
+}

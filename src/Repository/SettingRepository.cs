@@ -1,0 +1,104 @@
+using SymeNia.Models;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace SymeNia.Repository
+{
+    public class SettingRepository
+    {
+        private DbContextEf _db;
+
+        public SettingRepository(DbContextEf Db)
+        {
+            _db = Db;
+        }
+
+        public bool Delete(SettingModel app)
+        {
+            try
+            {
+                _db.Entry(app).State = System.Data.Entity.EntityState.Deleted;
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        public bool DeleteById(int id)
+        {
+            try
+            {
+                var user = GetById(id);
+                Delete(user);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        public void Dispose()
+        {
+            _db.Dispose();
+        }
+
+        public IEnumerable<SettingModel> GetAll()
+        {
+            return _db.Setting;
+        }
+
+        public SettingModel GetById(int id)
+        {
+            return _db.Setting.Find(id);
+        }
+
+        public SettingModel GetByKey(string key)
+        {
+            return _db.Setting.Where(a => a.Key == key).FirstOrDefault();
+        }
+
+        public bool Insert(SettingModel app)
+        {
+            try
+            {
+                _db.Setting.Add(app);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        public void Save()
+        {
+            _db.SaveChanges();
+        }
+
+        public bool Update(SettingModel app)
+        {
+            try
+            {
+                var local = _db.Set<SettingModel>()
+                    .Local
+                    .FirstOrDefault(c => c.ID == app.ID);
+
+                if (local != null)
+                {
+                    _db.Entry(local).State = System.Data.Entity.EntityState.Detached;
+                }
+
+                _db.Entry(app).State = System.Data.Entity.EntityState.Modified;
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+
+namespace SymeNia.Models
+{
+    [Table("KindKala")]
+    public class KindKalaModel
+    {
+        [Key]
+        public int ID { get; set; }
+        public string KindName { get; set; }
+
+        #region نسبت دادن مدل ها
+
+        public ICollection<KalaModel> Kalas { get; set; }
+
+        #endregion
+    }
+}

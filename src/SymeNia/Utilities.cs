@@ -1,0 +1,195 @@
+namespace SymeNia
+{
+    using System;
+    using System.ComponentModel;
+    using System.Globalization;
+    using System.IO.Compression;
+    using System.Linq;
+    using System.Management;
+    using System.Net.NetworkInformation;
+    using System.Reflection;
+    using System.Security.Cryptography;
+    using System.Windows;
+    using System.Windows.Controls;
+    using Label = System.Windows.Controls.Label;
+    using MessageBox = System.Windows.MessageBox;
+    public static class Utilities
+    {
+        public static string ZeroIfEmpty(this string txt)
+        {
+            //txt type allways is string
+            txt = txt.Trim();
+            if (!string.IsNullOrEmpty(txt))
+            {
+                return txt;
+            }
+            else return "0";
+        }
+        public static string OneIfEmpty(this string txt)
+        {
+            //txt type allways is string
+            txt = txt.Trim();
+            if (!string.IsNullOrEmpty(txt))
+            {
+                return txt;
+            }
+            else return "1";
+        }
+        public static string VahedCodeIfEmpty(this string txt)
+        {
+            //txt type allways is string
+            txt = txt.Trim();
+            if (!string.IsNullOrEmpty(txt))
+            {
+                return txt;
+            }
+            else return "1627";
+        }
+        public static DateTime ConvertToMiladi(this DateTime date)
+        {
+            PersianCalendar pc = new PersianCalendar();
+            return pc.ToDateTime(date.Year, date.Month, date.Day, date.Hour, date.Minute, date.Second, DateTime.Now.Millisecond);
+        }
+        public static DateTime ConvertToMiladiText(string persianDate)
+        {
+            string[] dr = persianDate.Split('/');
+
+            PersianCalendar pc = new PersianCalendar();
+            return pc.ToDateTime(int.Parse(dr[0]),
+                int.Parse(dr[1]),
+                int.Parse(dr[2]), DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second, DateTime.Now.Millisecond);
+        }
+
+        public static DateTime ConvertToShamsi(this DateTime date)
+        {
+            PersianCalendar pc = new PersianCalendar();
+            int year = pc.GetYear(date);
+            int month = pc.GetMonth(date);
+            int day = pc.GetDayOfMonth(date);
+            return DateTime.Parse(year.ToString() + "/" + month.ToString("00") + "/" + day.ToString("00") + " " + date.Hour.ToString("00") + ":" + date.Minute.ToString("00") + ":" + date.Second.ToString("00"));
+        }
+        public static string ConvertToShamsiText(this DateTime date)
+        {
+            PersianCalendar pc = new PersianCalendar();
+            int year = pc.GetYear(date);
+            int month = pc.GetMonth(date);
+            int day = pc.GetDayOfMonth(date);
+            return year.ToString() + "/" + month.ToString("00") + "/" + day.ToString("00") + " " + date.Hour.ToString("00") + ":" + date.Minute.ToString("00") + ":" + date.Second.ToString("00");
+        }
+        public static DateTime ConvertToMiladiWithTimeText(string persianDateAndTime)
+        {
+            if (persianDateAndTime == "" || persianDateAndTime == null)
+            {
+                persianDateAndTime = "0001/01/01 00:00:00";
+            }
+            var firstSplit = persianDateAndTime.Split(' ');
+            string[] dr = firstSplit[0].Split('/');
+            string[] tm = firstSplit[1].Split(':');
+
+            PersianCalendar pc = new PersianCalendar();
+            return pc.ToDateTime(int.Parse(dr[0]),
+                int.Parse(dr[1]),
+                int.Parse(dr[2]), int.Parse(tm[0]), int.Parse(tm[1]), int.Parse(tm[2]), DateTime.Now.Millisecond);
+        }
+
+
+        public static string EncryptNumber(int number)
+        {
+            Random random = new Random();
+            int key = random.Next(1, 100);
+            int n = number ^ key;
+            return Convert.ToString(n) + key.ToString("00");
+        }
+
+        public static int DecryptNumber(string encryptedString)
+        {
+
+            int encryptedInt = Convert.ToInt32(encryptedString.Substring(0, (encryptedString.Length - 2)));
+            int key = Convert.ToInt32(encryptedString.Substring((encryptedString.Length - 2)));
+
+            int n = encryptedInt ^ key;
+            return n;
+
+        }
+        public static String GetDisplayName<T>(this T model, string propertyName)
+        {
+            var property = typeof(T).GetProperty(propertyName);
+            if (property == null) return propertyName;
+
+            var pbAttribute = property.GetCustomAttribute<DisplayNameAttribute>();
+            if (pbAttribute == null) return propertyName;
+
+            return pbAttribute.DisplayName;
+
+
+        }
+        public static bool IsNumeric(object value)
+        {
+            if (value == null)
+            {
+                value = "";
+            }
+            decimal result;
+            var isNumeric = decimal.TryParse(value.ToString(), out result);
+
+            return isNumeric;
+        }
+        public static bool IsDatePersia(object value)
+        {
+            bool isDatePersia;
+            try
+            {
+                if (value == null)
+                {
+                    value = "";
+                }
+                DateTime result;
+                isDatePersia = DateTime.TryParse(Utilities.ConvertToMiladiText(value.ToString()).ToString(), out result);
+            }
+            catch (Exception)
+            {
+                isDatePersia = false;
+            }
+
+            return isDatePersia;
+        }
+        public static string DateFormated(string value)
+        {
+            string[] dr = value.Split('/');
+            return int.Parse(dr[0]).ToString("0000") + "/" + int.Parse(dr[1]).ToString("00") + "/" + int.Parse(dr[2]).ToString("00") + " " + DateTime.Now.Hour.ToString("00") + ":" + DateTime.Now.Minute.ToString("00") + ":" + DateTime.Now.Second.ToString("00");
+        }
+        public static string DateWithTimeFormated(string dateAndTime)
+        {
+            if (dateAndTime == "" || dateAndTime == null)
+            {
+                dateAndTime = "0001/01/01 00:00:00";
+            }
+            var firstSplit = dateAndTime.Split(' ');
+            string[] dr = firstSplit[0].Split('/');
+            string[] tm = firstSplit[1].Split(':');
+            return int.Parse(dr[0]).ToString("0000") + "/" + int.Parse(dr[1]).ToString("00") + "/" + int.Parse(dr[2]).ToString("00") + " " + int.Parse(tm[0]).ToString("00") + ":" + int.Parse(tm[1]).ToString("00") + ":" + int.Parse(tm[2]).ToString("00");
+        }
+        public static bool CheckVersionForUpdate(string version)
+        {
+            return false;
+        }
+        public static string GetVersionApp()
+        {
+            Version currentVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
+            return string.Format("{0}.{1}.{2}.{3}", currentVersion.Major, currentVersion.Minor, currentVersion.Build, currentVersion.Revision);
+        }
+        public static string GetSerialApp()
+        {
+
+            return "B4A";
+
+        }
+        public static string RandomString(int length)
+        {
+            Random random = new Random();
+            const string chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
+            return new string(Enumerable.Repeat(chars, length).Select(s => s[random.Next(s.Length)]).ToArray());
+        }
+    }
+
+}
