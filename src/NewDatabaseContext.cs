@@ -1,4 +1,3 @@
-using SymeNia.Views;
 using System;
 using System.Collections.Generic;
 using System.Data;

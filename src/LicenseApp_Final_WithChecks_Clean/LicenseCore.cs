@@ -3,6 +3,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.IO;
+using SymeNia.MainPages;
 
 
 namespace SymeNia

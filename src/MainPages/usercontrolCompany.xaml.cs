@@ -250,7 +250,7 @@ namespace SymeNia.MainPages
                         db.CompanyRepository.DeleteById(comp.ID);
                         db.CompanyRepository.Save();
                         MainWindow mw = Application.Current.MainWindow as MainWindow;
-                        mw.CompanyItems.Remove(comb);
+                        mw.CompanyItems.Remove(mw.CompanyItems.FirstOrDefault(c => c.ID == comb.ID));
                         mw.frmMain.NavigationService.Navigate(null);
                         mw.frmMain.NavigationService.Navigate(new usercontrolCompany());
                     }

@@ -15,6 +15,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Threading;
+using TaxCollectData.Library.Business;
 
 namespace SymeNia.MainPages
 {
@@ -345,6 +346,40 @@ namespace SymeNia.MainPages
                         datagridInvoice.Items.Refresh();
                     }
                 }
+            }
+        }
+
+        //استعلام وضعیت یک صورت حساب از سامانه مودیان با شماره ارجاع آن
+        //خروجی: "عنوان;پیام;آیکن;وضعیت" که وضعیت 2 تایید شده، 1 رد شده و 0 نامشخص است
+        private async Task<string> GetInquiryResultAsync(string refid)
+        {
+            if (string.IsNullOrWhiteSpace(refid))
+            {
+                return "هشدار;برای این صورت حساب شماره ارجاعی ثبت نشده است و قابلیت استعلام ندارد;warning;0";
+            }
+            try
+            {
+                var results = await Task.Run(() => TaxApiService.Instance.TaxApis.InquiryByReferenceId(new List<string> { refid }));
+                var inquiry = results == null ? null : results.FirstOrDefault();
+                string status = inquiry == null || string.IsNullOrEmpty(inquiry.Status) ? "NOT_FOUND" : inquiry.Status;
+                switch (status)
+                {
+                    case "SUCCESS":
+                        return "عملیات موفق;صورت حساب در سامانه مودیان تایید شده است;success;2";
+                    case "FAILED":
+                        string reason = string.IsNullOrWhiteSpace(inquiry.Message) ? "" : Environment.NewLine + "علت: " + inquiry.Message.Replace(";", "،");
+                        return "صورت حساب رد شده;صورت حساب در سامانه مودیان رد شده است" + reason + ";error;1";
+                    case "PENDING":
+                        return "در حال بررسی;صورت حساب در سامانه مودیان در حال بررسی است لطفا بعدا دوباره استعلام نمایید;info;0";
+                    case "NOT_FOUND":
+                        return "صورت حساب یافت نشد;صورت حسابی با این شماره ارجاع در سامانه مودیان یافت نشد;warning;1";
+                    default:
+                        return "وضعیت نامشخص;وضعیت صورت حساب در سامانه مودیان نامشخص است: " + status.Replace(";", "،") + ";warning;0";
+                }
+            }
+            catch (Exception ex)
+            {
+                return "خطا;خطا در استعلام از سامانه مودیان" + Environment.NewLine + "عدم پاسخ سامانه" + Environment.NewLine + (ex.Message ?? "").Replace(";", "،") + ";error;0";
             }
         }
 

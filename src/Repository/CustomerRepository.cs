@@ -3,6 +3,7 @@ using SymeNia.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using SymeNia.MainPages;
 
 namespace SymeNia.Repository
 {
@@ -113,7 +114,7 @@ namespace SymeNia.Repository
 
         public long GetMaxCode()
         {
-            long code = _db.Customer.Max(c => c.Code) ?? 0;
+            long code = _db.Customer.Max(c => (long?)c.Code) ?? 0;
             return code + 1;
         }
         public bool CheckCode(long code)

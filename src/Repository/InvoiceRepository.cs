@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.Entity;
 using System.Linq;
 using SymeNia.Models;
-using SymeNia.Utils;
 using SymeNia.ViewModels;
 
 namespace SymeNia.Repository

@@ -1,6 +1,7 @@
 using System.Net;
 using System.Windows;
 using System.Windows.Input;
+using SymeNia.MainPages;
 
 namespace SymeNia
 {

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
+using SymeNia.MainPages;
 
 namespace SymeNia.UtilityPages
 {

@@ -1,5 +1,4 @@
 using SymeNia.AddPages;
-using SymeNia.Imports;
 using SymeNia.Models;
 using SymeNia.UtilityPages;
 using SymeNia.ViewModels;

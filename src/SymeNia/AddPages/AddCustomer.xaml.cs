@@ -6,6 +6,7 @@ using System.Windows.Input;
 using SymeNia.Models;
 using System.Diagnostics;
 using TaxCollectData.Library.Business;
+using SymeNia.MainPages;
 
 namespace SymeNia.AddPages
 
@@ -270,7 +271,7 @@ namespace SymeNia.AddPages
                 {
                     winMessageDialog winMessage = new winMessageDialog(false, "کد اقتصادی اشتباه", "کد اقتصادی وارد شده معتبر نمی باشد و موجود نیست" + Environment.NewLine + "برای کسب اطلاعات بیشتر از سایت سازمان امور مالیاتی استعلام کنید", "error");
                     winMessage.ShowDialog();
-                    Process.Start("https://tax.gov.ir/action/do/InquiryNationalID");
+                    Process.Start(new ProcessStartInfo("https://tax.gov.ir/action/do/InquiryNationalID") { UseShellExecute = true });
                 }
             }
             catch (Exception ex)

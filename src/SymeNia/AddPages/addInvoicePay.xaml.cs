@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Input;
 using MahApps.Metro.IconPacks;
+using SymeNia.MainPages;
 namespace SymeNia.AddPages
 {
     /// <summary>

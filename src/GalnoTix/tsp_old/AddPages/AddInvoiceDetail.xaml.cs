@@ -8,6 +8,7 @@ using System.Windows.Controls;
 using System.Collections.ObjectModel;
 using System.Text.RegularExpressions;
 using SymeNia.ViewModels;
+using SymeNia.MainPages;
 
 namespace SymeNia.AddPages
 {

@@ -11,6 +11,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Navigation;
 using System.Windows.Shapes;
+using SymeNia.MainPages;
 
 namespace SymeNia.UtilityPages
 {
