@@ -97,6 +97,7 @@ namespace SymeNia.Repository
             return _db.Customer.Where(c => c.Code == code).Select(c => new CustomerViewModel.ForExportExcel
             {
                 ID = c.ID,
+                Code = c.Code,
                 CustomerName = c.CustomerName,
                 Kind = c.Kind,
                 KindName = c.kindCustomerModel.KindName,

@@ -1,0 +1,29 @@
+using Xunit;
+
+namespace SymeNia.Tests
+{
+    public class PasswordTests
+    {
+        public PasswordTests()
+        {
+            TestDatabase.Fresh();
+        }
+
+        [Fact]
+        public void ChangedPasswordReplacesTheOldOne()
+        {
+            using (var unitOfWork = new UnitOfWork("Maindb"))
+            {
+                var user = unitOfWork.UserRepository.GetById(1);
+                user.Password = "new-pass";
+                unitOfWork.UserRepository.Update(user);
+                unitOfWork.UserRepository.Save();
+            }
+            using (var unitOfWork = new UnitOfWork("Maindb"))
+            {
+                Assert.True(unitOfWork.UserRepository.Login("new-pass"));
+                Assert.False(unitOfWork.UserRepository.Login("8"));
+            }
+        }
+    }
+}
