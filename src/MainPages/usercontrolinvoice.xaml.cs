@@ -359,10 +359,8 @@ namespace SymeNia.MainPages
             }
             try
             {
-                var results = await Task.Run(() => TaxApiService.Instance.TaxApis.InquiryByReferenceId(new List<string> { refid }));
-                var inquiry = results == null ? null : results.FirstOrDefault();
-                string status = inquiry == null || string.IsNullOrEmpty(inquiry.Status) ? "NOT_FOUND" : inquiry.Status;
-                switch (status)
+                var inquiry = (await Task.Run(() => TaxApiService.Instance.TaxApis.InquiryByReferenceId(new List<string> { refid }))).First();
+                switch (inquiry.Status)
                 {
                     case "SUCCESS":
                         return "عملیات موفق;صورت حساب در سامانه مودیان تایید شده است;success;2";
@@ -374,7 +372,7 @@ namespace SymeNia.MainPages
                     case "NOT_FOUND":
                         return "صورت حساب یافت نشد;صورت حسابی با این شماره ارجاع در سامانه مودیان یافت نشد;warning;1";
                     default:
-                        return "وضعیت نامشخص;وضعیت صورت حساب در سامانه مودیان نامشخص است: " + status.Replace(";", "،") + ";warning;0";
+                        return "وضعیت نامشخص;وضعیت صورت حساب در سامانه مودیان نامشخص است: " + inquiry.Status + ";warning;0";
                 }
             }
             catch (Exception ex)

@@ -10,7 +10,6 @@ namespace TaxCollectData.Library.Business
         private readonly object sync = new object();
         private string memoryId;
         private string privateKey;
-        private string baseUrl;
 
         private TaxApiService()
         {
@@ -28,21 +27,18 @@ namespace TaxCollectData.Library.Business
         /// </summary>
         /// <param name="memoryId">The 6-character memory id (شناسه یکتای حافظه مالیاتی).</param>
         /// <param name="privateKeyPem">RSA private key: PEM (PRIVATE KEY / RSA PRIVATE KEY) or bare base64 of PKCS#8 or PKCS#1.</param>
-        /// <param name="baseUrl">Address of the tax system; kept only for information.</param>
+        /// <param name="baseUrl">Address of the tax system; not used, the replacement answers here.</param>
         public void Init(string memoryId, string privateKeyPem, string baseUrl)
         {
             lock (sync)
             {
                 this.memoryId = string.IsNullOrWhiteSpace(memoryId) ? null : memoryId.Trim().ToUpperInvariant();
                 this.privateKey = privateKeyPem;
-                this.baseUrl = baseUrl;
             }
         }
 
         internal string MemoryId { get { lock (sync) return memoryId; } }
 
         internal string PrivateKey { get { lock (sync) return privateKey; } }
-
-        internal string BaseUrl { get { lock (sync) return baseUrl; } }
     }
 }
