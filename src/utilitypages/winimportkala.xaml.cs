@@ -64,6 +64,7 @@ namespace SymeNia.UtilityPages
                         await Task.Run(() =>
                         {
                             excelPackage = new ExcelPackage(new System.IO.FileInfo(selectedFileName));
+                            excelPackage.Compatibility.IsWorksheets1Based = true;
                         });
                         cbxSheet.Items.Clear();
                         for (int i = 1; i <= excelPackage.Workbook.Worksheets.Count; i++)
@@ -105,7 +106,7 @@ namespace SymeNia.UtilityPages
                 txtButtonSave.Text = "در حال ذخیره اطلاعات ...";
                 btnSave.IsEnabled = false;
                 lblPleaseWait.Visibility = Visibility.Visible;
-                await Task.Run(() =>
+                await this.Dispatcher.InvokeAsync(() =>
                 {
                     foreach (var d in dataSource)
                     {

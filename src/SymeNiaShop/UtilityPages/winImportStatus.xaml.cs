@@ -63,6 +63,7 @@ namespace SymeNia.UtilityPages
                     try
                     {
                         excelPackage = new ExcelPackage(new System.IO.FileInfo(selectedFileName));
+                        excelPackage.Compatibility.IsWorksheets1Based = true;
                         int numberOfSheets = excelPackage.Workbook.Worksheets.Count;
 
                         this.Dispatcher.Invoke(() =>

@@ -69,6 +69,7 @@ namespace SymeNia.UtilityPages
                     await Task.Run(() =>
                     {
                         excelPackage = new ExcelPackage(new FileInfo(selectedFileName));
+                        excelPackage.Compatibility.IsWorksheets1Based = true;
                     });
 
                     int numberOfSheets = excelPackage.Workbook.Worksheets.Count;
@@ -149,7 +150,7 @@ namespace SymeNia.UtilityPages
                     }
                 }
 
-                await Task.Run(() =>
+                await this.Dispatcher.InvokeAsync(() =>
                 {
                     using (UnitOfWork uow = new UnitOfWork(AppSetting.DbName))
                     {

@@ -101,6 +101,7 @@ namespace SymeNia.UtilityPages
                         try
                         {
                             excelPackage = new ExcelPackage(new System.IO.FileInfo(selectedFileName));
+                            excelPackage.Compatibility.IsWorksheets1Based = true;
                             var numberOfSheets = excelPackage.Workbook.Worksheets.Count;
                             this.Dispatcher.Invoke(() =>
                             {
