@@ -46,20 +46,21 @@ namespace SymeNia
             CompanyModel company = cmbCompany.SelectedItem as CompanyModel;
             if (company == null)
             {
+                if (CompanyItems.Count > 0)
+                {
+                    cmbCompany.SelectedIndex = 0;
+                }
                 return;
             }
             AppSetting.DbName = company.DbName;
             AppSetting.TokenTax = null;
             AppSetting.ConnectToTax = false;
-            if (!string.IsNullOrWhiteSpace(company.IdTax) && !string.IsNullOrWhiteSpace(company.PvKey))
+            using (var unitOfWork = new UnitOfWork("Maindb"))
             {
-                using (var unitOfWork = new UnitOfWork("Maindb"))
-                {
-                    var baseUrl = unitOfWork.ApplicationSettingRepository.GetByKey("tax_baseurl");
-                    TaxApiService.Instance.Init(company.IdTax, company.PvKey, baseUrl?.Value);
-                }
-                AppSetting.ConnectToTax = AppSetting.RequestTheToken();
+                var baseUrl = unitOfWork.ApplicationSettingRepository.GetByKey("tax_baseurl");
+                TaxApiService.Instance.Init(company.IdTax, company.PvKey, baseUrl?.Value);
             }
+            AppSetting.ConnectToTax = AppSetting.RequestTheToken();
             ShowPage(new usercontrolDashboard());
         }
 

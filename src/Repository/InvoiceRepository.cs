@@ -320,7 +320,7 @@ namespace SymeNia.Repository
         }
         public InvoiceModel GetByTaxId(string taxid)
         {
-            var item = _db.Invoice.First(i => i.TaxId == taxid);
+            var item = _db.Invoice.FirstOrDefault(i => i.TaxId == taxid);
             return item;
         }
         public InvoiceModel GetByRefrence(string refr)

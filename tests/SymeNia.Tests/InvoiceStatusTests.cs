@@ -69,5 +69,16 @@ namespace SymeNia.Tests
 
             Assert.Equal(new[] { 2, 1, 0, 0 }, Statuses(ids));
         }
+
+        [Fact]
+        public void StatusImportSkipsATaxIdThatIsNotInThisCompany()
+        {
+            Add(("1403/05/10 09:00:00", "R1", 0));
+
+            using (var uw = new UnitOfWork(AppSetting.DbName))
+            {
+                Assert.Null(uw.InvoiceRepository.GetByTaxId("A11111049D9800000000011"));
+            }
+        }
     }
 }

@@ -127,10 +127,15 @@ namespace SymeNia.AddPages
                 {
                     CompanyModel item = mainWindow.CompanyItems.FirstOrDefault(c => c.ID == model.ID);
                     int index = item == null ? mainWindow.CompanyItems.Count : mainWindow.CompanyItems.IndexOf(item);
+                    bool working = model.DbName == AppSetting.DbName;
                     mainWindow.CompanyItems.Remove(item);
                     if (model.Status == 1)
                     {
                         mainWindow.CompanyItems.Insert(index, model);
+                        if (working)
+                        {
+                            mainWindow.cmbCompany.SelectedItem = model;
+                        }
                     }
                     if (!firstTime)
                     {

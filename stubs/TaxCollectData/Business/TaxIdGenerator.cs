@@ -19,12 +19,13 @@ namespace TaxCollectData.Library.Business
         {
         }
 
-        /// <param name="memoryId">The 6-character memory id of the taxpayer.</param>
+        /// <param name="memoryId">The memory id of the taxpayer, taken as it is (null as empty): a plain save builds the id
+        /// before any memory id exists, and SendInvoices refuses an id that is not well formed.</param>
         /// <param name="serial">The invoice's serial number (0 .. 999999999999).</param>
         /// <param name="date">The issue date; a Local date is taken in UTC, others as they are.</param>
         public string GenerateTaxId(string memoryId, long serial, DateTime date)
         {
-            string id = NormalizeMemoryId(memoryId);
+            string id = memoryId?.Trim().ToUpperInvariant() ?? "";
             if (serial < 0 || serial > MaxSerial)
                 throw new ArgumentOutOfRangeException(nameof(serial), serial, "The serial must be between 0 and " + MaxSerial + ".");
             if (date.Kind == DateTimeKind.Local)
