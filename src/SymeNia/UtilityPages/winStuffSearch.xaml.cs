@@ -189,6 +189,10 @@ namespace SymeNia.UtilityPages
                 string zipPath = System.IO.Path.Combine(appPath, "AllStuffId.zip");
 
                 string url = "https://downloads.example/app/AllStuffId.zip";
+                using (var unitOfWork = new UnitOfWork("Maindb"))
+                {
+                    url = unitOfWork.ApplicationSettingRepository.GetByKey("stuffid_url")?.Value ?? url;
+                }
 
                 await client.DownloadFileTaskAsync(url, zipPath);
 
