@@ -127,14 +127,5 @@ namespace TaxCollectData.Library.Business
                 c = D[c, P[(i + 1) % 8, digits[digits.Length - 1 - i] - '0']];
             return Inv[c];
         }
-
-        /// <summary>True when the last digit of <paramref name="digits"/> is its check digit.</summary>
-        internal static bool Validate(string digits)
-        {
-            int c = 0;
-            for (int i = 0; i < digits.Length; i++)
-                c = D[c, P[i % 8, digits[digits.Length - 1 - i] - '0']];
-            return c == 0;
-        }
     }
 }
