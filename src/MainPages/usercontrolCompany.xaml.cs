@@ -432,7 +432,7 @@ namespace SymeNia.MainPages
             filterStatus = -1;
             if (CountAllCompany > 0)
             {
-                PageButton_Click((Button)stkPagingButtons.Children[currentPage - 1], new RoutedEventArgs());
+                PageButton_Click(new Button { Tag = currentPage }, new RoutedEventArgs());
             }
         }
         private void tabActiveCompany_Click(object sender, RoutedEventArgs e)
@@ -441,7 +441,7 @@ namespace SymeNia.MainPages
             filterStatus = 1;
             if (CountAllCompany > 0)
             {
-                PageButton_Click((Button)stkPagingButtons.Children[currentPage - 1], new RoutedEventArgs());
+                PageButton_Click(new Button { Tag = currentPage }, new RoutedEventArgs());
             }
         }
         private void tabDisableCompany_Click(object sender, RoutedEventArgs e)
@@ -450,7 +450,7 @@ namespace SymeNia.MainPages
             filterStatus = 0;
             if (CountAllCompany > 0)
             {
-                PageButton_Click((Button)stkPagingButtons.Children[currentPage - 1], new RoutedEventArgs());
+                PageButton_Click(new Button { Tag = currentPage }, new RoutedEventArgs());
             }
         }
 

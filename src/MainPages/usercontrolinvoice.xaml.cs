@@ -607,7 +607,7 @@ namespace SymeNia.MainPages
             this.filterStatus = -1;
             if (CountAllInvoice > 0)
             {
-                PageButton_Click((Button)stkPagingButtons.Children[currentPage - 1], new RoutedEventArgs());
+                PageButton_Click(new Button() { Tag = currentPage }, new RoutedEventArgs());
             }
         }
 
@@ -617,7 +617,7 @@ namespace SymeNia.MainPages
             this.filterStatus = 2;
             if (CountAllInvoice > 0)
             {
-                PageButton_Click((Button)stkPagingButtons.Children[currentPage - 1], new RoutedEventArgs());
+                PageButton_Click(new Button() { Tag = currentPage }, new RoutedEventArgs());
             }
         }
 
@@ -627,7 +627,7 @@ namespace SymeNia.MainPages
             this.filterStatus = 1;
             if (CountAllInvoice > 0)
             {
-                PageButton_Click((Button)stkPagingButtons.Children[currentPage - 1], new RoutedEventArgs());
+                PageButton_Click(new Button() { Tag = currentPage }, new RoutedEventArgs());
             }
         }
 
@@ -637,7 +637,7 @@ namespace SymeNia.MainPages
             this.filterStatus = 0;
             if (CountAllInvoice > 0)
             {
-                PageButton_Click((Button)stkPagingButtons.Children[currentPage - 1], new RoutedEventArgs());
+                PageButton_Click(new Button() { Tag = currentPage }, new RoutedEventArgs());
             }
         }
 
@@ -647,7 +647,7 @@ namespace SymeNia.MainPages
             this.filterStatus = 3;
             if (CountAllInvoice > 0)
             {
-                PageButton_Click((Button)stkPagingButtons.Children[currentPage - 1], new RoutedEventArgs());
+                PageButton_Click(new Button() { Tag = currentPage }, new RoutedEventArgs());
             }
 
         }

@@ -433,7 +433,7 @@ namespace SymeNia.MainPages
             filterStatus = -1;
             if (CountAllCustomer > 0)
             {
-                PageButton_Click(stkPagingButtons.Children[currentPage - 1], new RoutedEventArgs());
+                PageButton_Click(new Button() { Tag = currentPage }, new RoutedEventArgs());
 
             }
         }
@@ -443,7 +443,7 @@ namespace SymeNia.MainPages
             filterStatus = 1;
             if (CountAllCustomer > 0)
             {
-                PageButton_Click(stkPagingButtons.Children[currentPage - 1], new RoutedEventArgs());
+                PageButton_Click(new Button() { Tag = currentPage }, new RoutedEventArgs());
 
             }
         }
@@ -454,7 +454,7 @@ namespace SymeNia.MainPages
             filterStatus = 0;
             if (CountAllCustomer > 0)
             {
-                PageButton_Click(stkPagingButtons.Children[currentPage - 1], new RoutedEventArgs());
+                PageButton_Click(new Button() { Tag = currentPage }, new RoutedEventArgs());
 
             }
         }
