@@ -225,7 +225,7 @@ namespace SymeNia
                 SQLiteCommand newUserAdmin = new SQLiteCommand(@" INSERT INTO User (UserName,Password)" +
                     @" VALUES (@UserName,@Password) ", myConnection);
                 newUserAdmin.Parameters.AddWithValue("@UserName", "مدیر سیستم");
-                newUserAdmin.Parameters.AddWithValue("@Password", "8");
+                newUserAdmin.Parameters.AddWithValue("@Password", Utilities.HashPassword("8"));
                 newUserAdmin.ExecuteNonQuery();
 
                 List<Status> libl = new List<Status>();

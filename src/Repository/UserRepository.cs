@@ -16,7 +16,7 @@ namespace SymeNia.Repository
 
         public bool Login(string pass)
         {
-            return _db.User.Any(u => u.Password == pass);
+            return _db.User.AsEnumerable().Any(u => Utilities.CheckPassword(pass, u.Password));
 
         }
 

@@ -184,6 +184,21 @@ namespace SymeNia
             return "B4A";
 
         }
+        // The user's password is kept as "pbkdf2$salt$hash" (PBKDF2-SHA256, base64); a password saved before as plain text still opens.
+        public static string HashPassword(string password)
+        {
+            byte[] salt = RandomNumberGenerator.GetBytes(16);
+            byte[] hash = Rfc2898DeriveBytes.Pbkdf2(password, salt, 100000, HashAlgorithmName.SHA256, 32);
+            return "pbkdf2$" + Convert.ToBase64String(salt) + "$" + Convert.ToBase64String(hash);
+        }
+        public static bool CheckPassword(string password, string stored)
+        {
+            string[] parts = (stored ?? "").Split('$');
+            if (parts.Length != 3 || parts[0] != "pbkdf2")
+                return stored == password;
+            byte[] hash = Rfc2898DeriveBytes.Pbkdf2(password, Convert.FromBase64String(parts[1]), 100000, HashAlgorithmName.SHA256, 32);
+            return CryptographicOperations.FixedTimeEquals(hash, Convert.FromBase64String(parts[2]));
+        }
         public static string RandomString(int length)
         {
             Random random = new Random();

@@ -15,7 +15,7 @@ namespace SymeNia.Tests
             using (var unitOfWork = new UnitOfWork("Maindb"))
             {
                 var user = unitOfWork.UserRepository.GetById(1);
-                user.Password = "new-pass";
+                user.Password = Utilities.HashPassword("new-pass");
                 unitOfWork.UserRepository.Update(user);
                 unitOfWork.UserRepository.Save();
             }
@@ -23,6 +23,17 @@ namespace SymeNia.Tests
             {
                 Assert.True(unitOfWork.UserRepository.Login("new-pass"));
                 Assert.False(unitOfWork.UserRepository.Login("8"));
+            }
+        }
+
+        [Fact]
+        public void PasswordKeptAsPlainTextByAnOlderVersionStillOpens()
+        {
+            TestDatabase.Execute("Maindb", "UPDATE User SET Password = '8' WHERE ID = 1");
+            using (var unitOfWork = new UnitOfWork("Maindb"))
+            {
+                Assert.True(unitOfWork.UserRepository.Login("8"));
+                Assert.False(unitOfWork.UserRepository.Login("pbkdf2$8"));
             }
         }
     }

@@ -20,7 +20,7 @@ namespace SymeNia.Tests
                 Assert.Equal("Default", company.DbName);
                 Assert.Equal(1, company.Status);
                 Assert.Equal(2, unitOfWork.StatusRepository.GetAll().Count());
-                Assert.Equal("8", unitOfWork.UserRepository.GetById(1).Password);
+                Assert.NotEqual("8", unitOfWork.UserRepository.GetById(1).Password);
                 Assert.Equal("true", unitOfWork.ApplicationSettingRepository.GetByKey("maximize_mainwindow").Value);
                 Assert.NotNull(unitOfWork.ApplicationSettingRepository.GetByKey("StoreState"));
             }
@@ -40,6 +40,19 @@ namespace SymeNia.Tests
                 Assert.True(unitOfWork.UserRepository.Login("8"));
                 Assert.False(unitOfWork.UserRepository.Login("9"));
             }
+        }
+
+        [Fact]
+        public void SettingUpdatedFromAnotherCopyIsSaved()
+        {
+            using (var unitOfWork = new UnitOfWork("Maindb"))
+            {
+                var loaded = unitOfWork.ApplicationSettingRepository.GetByKey("maximize_mainwindow");
+                var copy = new ApplicationSettingModel { ID = loaded.ID, Key = loaded.Key, Value = "false" };
+                Assert.True(unitOfWork.ApplicationSettingRepository.Update(copy));
+                unitOfWork.ApplicationSettingRepository.Save();
+            }
+            Assert.Equal("false", TestDatabase.Scalar("Maindb", "SELECT Value FROM ApplicationSetting WHERE Key = 'maximize_mainwindow'"));
         }
 
         [Fact]

@@ -34,7 +34,7 @@ namespace SymeNia.MainPages
                 using (var unitOfWork = new UnitOfWork("Maindb"))
                 {
                     var user = unitOfWork.UserRepository.GetById(1);
-                    user.Password = oldPw;
+                    user.Password = Utilities.HashPassword(oldPw);
                     unitOfWork.UserRepository.Update(user);
                     unitOfWork.UserRepository.Save();
                     new winMessageDialog(false, "عملیات موفق", "رمز عبور با موفقیت تغییر کرد", "success").ShowDialog();

@@ -83,8 +83,9 @@ namespace SymeNia.Repository
         {
             try
             {
-                if (_db.Set<ApplicationSettingModel>().Local.FirstOrDefault(c => c.ID == app.ID) != null)
-                    _db.Entry(app).State = System.Data.Entity.EntityState.Detached;
+                var local = _db.Set<ApplicationSettingModel>().Local.FirstOrDefault(c => c.ID == app.ID);
+                if (local != null)
+                    _db.Entry(local).State = System.Data.Entity.EntityState.Detached;
 
                 _db.Entry(app).State = System.Data.Entity.EntityState.Modified;
                 return true;
