@@ -48,9 +48,9 @@ namespace SymeNia.MainPages
                 CountAllCompany = db.CompanyRepository.GetCount();
                 lblCount.Text = CountAllCompany.ToString();
             }
-            CreatePagination();
             currentPage = 1;
             pageCount = (int)Math.Ceiling(CountAllCompany / (decimal)pageSize);
+            CreatePagination();
 
             if (CountAllCompany > 0)
             {
@@ -178,6 +178,7 @@ namespace SymeNia.MainPages
                 {
                     var data = new System.Collections.ObjectModel.ObservableCollection<CompanyViewModel.ForList>(db.CompanyRepository.GetByFilter(txtFilter.Text, startIndex, pageSize, filterStatus));
                     datagridCompany.ItemsSource = data;
+                    pageCount = (int)Math.Ceiling((double)db.CompanyRepository.GetCountForList(txtFilter.Text, filterStatus) / pageSize);
                 }
             }
             else
@@ -186,6 +187,7 @@ namespace SymeNia.MainPages
                 {
                     var data = new System.Collections.ObjectModel.ObservableCollection<CompanyViewModel.ForList>(db.CompanyRepository.GetAllForList(startIndex, pageSize, filterStatus).ToList());
                     datagridCompany.ItemsSource = data;
+                    pageCount = (int)Math.Ceiling((double)db.CompanyRepository.GetCountForList("", filterStatus) / pageSize);
                 }
             }
 
@@ -432,7 +434,7 @@ namespace SymeNia.MainPages
             filterStatus = -1;
             if (CountAllCompany > 0)
             {
-                PageButton_Click(new Button { Tag = currentPage }, new RoutedEventArgs());
+                PageButton_Click(new Button { Tag = 1 }, new RoutedEventArgs());
             }
         }
         private void tabActiveCompany_Click(object sender, RoutedEventArgs e)
@@ -441,7 +443,7 @@ namespace SymeNia.MainPages
             filterStatus = 1;
             if (CountAllCompany > 0)
             {
-                PageButton_Click(new Button { Tag = currentPage }, new RoutedEventArgs());
+                PageButton_Click(new Button { Tag = 1 }, new RoutedEventArgs());
             }
         }
         private void tabDisableCompany_Click(object sender, RoutedEventArgs e)
@@ -450,7 +452,7 @@ namespace SymeNia.MainPages
             filterStatus = 0;
             if (CountAllCompany > 0)
             {
-                PageButton_Click(new Button { Tag = currentPage }, new RoutedEventArgs());
+                PageButton_Click(new Button { Tag = 1 }, new RoutedEventArgs());
             }
         }
 
@@ -484,7 +486,7 @@ namespace SymeNia.MainPages
             }
             if (CountAllCompany > 0)
             {
-                PageButton_Click((Button)stkPagingButtons.Children[currentPage - 1], new RoutedEventArgs());
+                PageButton_Click(new Button { Tag = currentPage }, new RoutedEventArgs());
             }
         }
     }

@@ -53,9 +53,9 @@ namespace SymeNia.MainPages
                 CountAllInvoice = unit.InvoiceRepository.GetCount();
                 lblCount.Text = CountAllInvoice.ToString();
             }
-            CreatePagination();
             currentPage = 1;
             pageCount = (int)Math.Ceiling((double)CountAllInvoice / pageSize);
+            CreatePagination();
             if (CountAllInvoice > 0)
             {
                 PageButton_Click((Button)stkPagingButtons.Children[currentPage - 1], new RoutedEventArgs());
@@ -186,6 +186,7 @@ namespace SymeNia.MainPages
                     var data = unit.InvoiceRepository.GetByFilterForList(txtFilter.Text, offset, pageSize, filterStatus);
                     listInvoice = new System.Collections.ObjectModel.ObservableCollection<SymeNia.ViewModels.InvoiceListViewModel>(data);
                     datagridInvoice.ItemsSource = listInvoice;
+                    pageCount = (int)Math.Ceiling((double)unit.InvoiceRepository.GetCountForList(txtFilter.Text, filterStatus) / pageSize);
                 }
             }
             else
@@ -195,6 +196,7 @@ namespace SymeNia.MainPages
                     var data = unit.InvoiceRepository.GetAllForList(offset, pageSize, filterStatus);
                     listInvoice = new System.Collections.ObjectModel.ObservableCollection<SymeNia.ViewModels.InvoiceListViewModel>(data);
                     datagridInvoice.ItemsSource = listInvoice;
+                    pageCount = (int)Math.Ceiling((double)unit.InvoiceRepository.GetCountForList("", filterStatus) / pageSize);
                 }
             }
 
@@ -607,7 +609,7 @@ namespace SymeNia.MainPages
             this.filterStatus = -1;
             if (CountAllInvoice > 0)
             {
-                PageButton_Click(new Button() { Tag = currentPage }, new RoutedEventArgs());
+                PageButton_Click(new Button() { Tag = 1 }, new RoutedEventArgs());
             }
         }
 
@@ -617,7 +619,7 @@ namespace SymeNia.MainPages
             this.filterStatus = 2;
             if (CountAllInvoice > 0)
             {
-                PageButton_Click(new Button() { Tag = currentPage }, new RoutedEventArgs());
+                PageButton_Click(new Button() { Tag = 1 }, new RoutedEventArgs());
             }
         }
 
@@ -627,7 +629,7 @@ namespace SymeNia.MainPages
             this.filterStatus = 1;
             if (CountAllInvoice > 0)
             {
-                PageButton_Click(new Button() { Tag = currentPage }, new RoutedEventArgs());
+                PageButton_Click(new Button() { Tag = 1 }, new RoutedEventArgs());
             }
         }
 
@@ -637,7 +639,7 @@ namespace SymeNia.MainPages
             this.filterStatus = 0;
             if (CountAllInvoice > 0)
             {
-                PageButton_Click(new Button() { Tag = currentPage }, new RoutedEventArgs());
+                PageButton_Click(new Button() { Tag = 1 }, new RoutedEventArgs());
             }
         }
 
@@ -647,7 +649,7 @@ namespace SymeNia.MainPages
             this.filterStatus = 3;
             if (CountAllInvoice > 0)
             {
-                PageButton_Click(new Button() { Tag = currentPage }, new RoutedEventArgs());
+                PageButton_Click(new Button() { Tag = 1 }, new RoutedEventArgs());
             }
 
         }
@@ -677,7 +679,7 @@ namespace SymeNia.MainPages
             }
             if (CountAllInvoice > 0)
             {
-                PageButton_Click((Button)stkPagingButtons.Children[currentPage - 1], new RoutedEventArgs());
+                PageButton_Click(new Button() { Tag = currentPage }, new RoutedEventArgs());
             }
         }
         private void btnImportFormExcel_Click(object sender, RoutedEventArgs e)

@@ -30,6 +30,10 @@ namespace SymeNia.Repository
                 StatusName = c.statusModel.StatusName
             }).ToList();
         }
+        public int GetCountForList(string filtertxt, int status)
+        {
+            return _db.Company.Count(c => (filtertxt == "" || c.CompanyName.Contains(filtertxt) || c.IdTax.Contains(filtertxt) || c.CodeEghtesadi.Contains(filtertxt)) && (status == -1 || c.Status == status));
+        }
         public IEnumerable<CompanyViewModel.ForList> GetAllForList(int skip , int take , int status)
         {
             return _db.Company.Where(c => (status == -1 || c.Status == status)).OrderByDescending(c => c.ID).Skip(skip).Take(take).Select(c => new CompanyViewModel.ForList

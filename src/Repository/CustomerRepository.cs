@@ -71,6 +71,11 @@ namespace SymeNia.Repository
             }).ToList();
         }
 
+        public int GetCountForList(string filtertxt, int status)
+        {
+            return _db.Customer.Count(c => (filtertxt == "" || c.CustomerName.Contains(filtertxt) || c.ID.ToString().Contains(filtertxt) || c.CodeEghtesadi.Contains(filtertxt) || c.Code.ToString().Contains(filtertxt)) && (status == -1 || c.Status == status));
+        }
+
         public IEnumerable<CustomerViewModel.ForExportExcel> GetAllForExportExcel()
         {
             return _db.Customer.Select(c => new CustomerViewModel.ForExportExcel

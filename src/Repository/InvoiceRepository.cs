@@ -182,6 +182,16 @@ namespace SymeNia.Repository
             return list.OrderByDescending(i => i.ID).Skip(skip).Take(take).ToList();
         }
         
+        public int GetCountForList(string filtertxt, int status)
+        {
+            var list = _db.Invoice.Join(_db.Customer, (i => i.CustomerCode), (c => c.Code), (i, c) => new { i.Code, i.Radif, i.TaxId, i.Status, c.CustomerName });
+            if (!string.IsNullOrEmpty(filtertxt))
+                list = list.Where(i => i.Code.ToString().Contains(filtertxt) || i.Radif.ToString().Contains(filtertxt) || i.TaxId.Contains(filtertxt) || i.CustomerName.Contains(filtertxt));
+            if (status != -1)
+                list = list.Where(i => i.Status == status);
+            return list.Count();
+        }
+
         public IEnumerable<InvoiceListViewModel> GetAllForList(int skip = 0, int take = 10,int status=-1)
         {
             var list = _db.Invoice.Join(_db.Customer, (i => i.CustomerCode), (c => c.Code), (i, c) => new InvoiceListViewModel()
@@ -223,7 +233,7 @@ namespace SymeNia.Repository
                     var r = uw.SettingRepository.GetByKey("invoice_radif_start");
                     if (r!=null)
                     {
-                        return long.Parse(r.Value) -1;
+                        return long.Parse(r.Value);
                     }
                     return 0;
                 }

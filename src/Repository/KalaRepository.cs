@@ -53,6 +53,11 @@ namespace SymeNia.Repository
             }).ToList();
         }
 
+        public int GetCountForList(string filtertxt, int status)
+        {
+            return _db.Kala.Count(c => (filtertxt == "" || c.KalaName.Contains(filtertxt) || c.Code.ToString().Contains(filtertxt) || c.ID.ToString().Contains(filtertxt)) && (status == -1 || c.Status == status));
+        }
+
         public IEnumerable<ForList> GetAllForList(int skip, int take , int status)
         {
             return _db.Kala.Where(k => (status == -1) || (k.Status==status)).OrderByDescending(k => k.ID).Skip(skip).Take(take).Select(k => new ForList()

@@ -90,6 +90,7 @@ namespace SymeNia.Tests
                 Assert.Empty(repository.GetByFilter("TAXB", 0, 20, 1));
                 Assert.Equal(new[] { 4, 2 }, repository.GetByFilter("TAX", 0, 20, 1).Select(c => c.ID));
                 Assert.Equal(new[] { 3 }, repository.GetByFilter("TAX", 1, 1, -1).Select(c => c.ID));
+                Assert.Equal(new[] { 4, 1, 2, 0 }, new[] { repository.GetCountForList("", -1), repository.GetCountForList("", 0), repository.GetCountForList("TAX", 1), repository.GetCountForList("TAXB", 1) });
             }
         }
 

@@ -59,6 +59,7 @@ namespace SymeNia.Tests
                 Assert.Equal(502, repository.GetByFilter("7002", 0, 20, -1).Single().Code);
                 Assert.Empty(repository.GetByFilter("7002", 0, 20, 1));
                 Assert.Equal(new long[] { 503, 501 }, repository.GetByFilter("700", 0, 20, 1).Select(c => c.Code));
+                Assert.Equal(new[] { 3, 1, 2, 1 }, new[] { repository.GetCountForList("", -1), repository.GetCountForList("", 0), repository.GetCountForList("700", 1), repository.GetCountForList("Karimi", -1) });
             }
         }
 

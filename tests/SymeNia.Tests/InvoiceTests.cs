@@ -149,11 +149,12 @@ namespace SymeNia.Tests
                 Assert.Empty(repo.GetByFilterForList("CCC3"));
                 Assert.Equal(new[] { b }, repo.GetByFilterForList("", status: 1).Select(i => i.ID));
                 Assert.Empty(repo.GetByFilterForList("AAA1", status: 1));
+                Assert.Equal(new[] { 2, 1, 1, 0 }, new[] { repo.GetCountForList("", -1), repo.GetCountForList("", 2), repo.GetCountForList("کریمی", -1), repo.GetCountForList("CCC3", -1) });
             }
         }
 
         [Fact]
-        public void NewInvoicesAreNumberedFromOneBelowTheRadifStartSetting()
+        public void NewInvoicesAreNumberedFromTheRadifStartSetting()
         {
             TestDatabase.Execute("Default", "UPDATE Setting SET Value = '100' WHERE Key = 'invoice_radif_start'");
 
@@ -162,7 +163,7 @@ namespace SymeNia.Tests
 
             using (var db = new UnitOfWork(AppSetting.DbName))
             {
-                Assert.Equal(new[] { 99, 100 }, new[] { first, second }.Select(id => db.InvoiceRepository.GetById(id).Radif));
+                Assert.Equal(new[] { 100, 101 }, new[] { first, second }.Select(id => db.InvoiceRepository.GetById(id).Radif));
             }
         }
 

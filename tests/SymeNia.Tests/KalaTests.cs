@@ -74,6 +74,7 @@ namespace SymeNia.Tests
                 Assert.Empty(repository.GetByFilterForList("Sugar", 0, 20, 1));
                 Assert.Equal(new long[] { 302 }, repository.GetByFilterForList("30", 0, 20, 0).Select(k => k.Code));
                 Assert.Equal(new long[] { 301 }, repository.GetByFilterForList("30", 1, 5, 1).Select(k => k.Code));
+                Assert.Equal(new[] { 3, 2, 1, 0 }, new[] { repository.GetCountForList("", -1), repository.GetCountForList("", 1), repository.GetCountForList("30", 0), repository.GetCountForList("Sugar", 1) });
 
                 var forInvoice = repository.GetAllForInvoiceDetail().OrderBy(k => k.Code).ToList();
                 Assert.Equal(new long[] { 301, 303 }, forInvoice.Select(k => k.Code));

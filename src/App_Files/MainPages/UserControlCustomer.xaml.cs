@@ -60,10 +60,10 @@ namespace SymeNia.MainPages
             }
 
 
-            CreatePagination();
 
             currentPage = 1;
             pageCount = (int)Math.Ceiling((double)CountAllCustomer / pageSize);
+            CreatePagination();
             if (CountAllCustomer > 0)
             {
                 PageButton_Click(stkPagingButtons.Children[currentPage - 1], new RoutedEventArgs());
@@ -192,6 +192,7 @@ namespace SymeNia.MainPages
 
                     var customer = new ObservableCollection<CustomerViewModel.ForList>(_context.CustomerRepository.GetByFilter(txtFilter.Text, start, pageSize, filterStatus));
                     datagridCustomer.ItemsSource = customer;
+                    pageCount = (int)Math.Ceiling((double)_context.CustomerRepository.GetCountForList(txtFilter.Text, filterStatus) / pageSize);
                 }
             }
             else
@@ -202,6 +203,7 @@ namespace SymeNia.MainPages
 
                     var customer = new ObservableCollection<CustomerViewModel.ForList>(_context.CustomerRepository.GetAllForList(start, pageSize, filterStatus).ToList());
                     datagridCustomer.ItemsSource = customer;
+                    pageCount = (int)Math.Ceiling((double)_context.CustomerRepository.GetCountForList("", filterStatus) / pageSize);
                 }
             }
             if (CountAllCustomer > pageSize)
@@ -433,7 +435,7 @@ namespace SymeNia.MainPages
             filterStatus = -1;
             if (CountAllCustomer > 0)
             {
-                PageButton_Click(new Button() { Tag = currentPage }, new RoutedEventArgs());
+                PageButton_Click(new Button() { Tag = 1 }, new RoutedEventArgs());
 
             }
         }
@@ -443,7 +445,7 @@ namespace SymeNia.MainPages
             filterStatus = 1;
             if (CountAllCustomer > 0)
             {
-                PageButton_Click(new Button() { Tag = currentPage }, new RoutedEventArgs());
+                PageButton_Click(new Button() { Tag = 1 }, new RoutedEventArgs());
 
             }
         }
@@ -454,7 +456,7 @@ namespace SymeNia.MainPages
             filterStatus = 0;
             if (CountAllCustomer > 0)
             {
-                PageButton_Click(new Button() { Tag = currentPage }, new RoutedEventArgs());
+                PageButton_Click(new Button() { Tag = 1 }, new RoutedEventArgs());
 
             }
         }
@@ -492,7 +494,7 @@ namespace SymeNia.MainPages
 
             if (CountAllCustomer > 0)
             {
-                PageButton_Click(stkPagingButtons.Children[currentPage - 1], new RoutedEventArgs());
+                PageButton_Click(new Button() { Tag = currentPage }, new RoutedEventArgs());
             }
         }
         #endregion

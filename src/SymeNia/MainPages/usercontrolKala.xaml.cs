@@ -57,9 +57,9 @@ namespace SymeNia.MainPages
                 CountAllKala = db.KalaRepository.GetCount();
                 lblCount.Text = CountAllKala.ToString();
             }
-            CreatePagination();
             currentPage = 1;
             pageCount = (int)Math.Ceiling((double)CountAllKala / pageSize);
+            CreatePagination();
             if (CountAllKala > 0)
             {
                 PageButton_Click(stkPagingButtons.Children[currentPage - 1], new RoutedEventArgs());
@@ -178,6 +178,7 @@ namespace SymeNia.MainPages
                 {
                     var Kalaes = new System.Collections.ObjectModel.ObservableCollection<ViewModels.KalaViewModel.ForList>(dbCtx.KalaRepository.GetByFilterForList(txtFilter.Text, startIndex, pageSize, filterStatus));
                     datagridKala.ItemsSource = Kalaes;
+                    pageCount = (int)Math.Ceiling((double)dbCtx.KalaRepository.GetCountForList(txtFilter.Text, filterStatus) / pageSize);
                 }
 
             }
@@ -187,6 +188,7 @@ namespace SymeNia.MainPages
                 {
                     var Kalaes = new System.Collections.ObjectModel.ObservableCollection<ViewModels.KalaViewModel.ForList>(dbCtx.KalaRepository.GetAllForList(startIndex, pageSize, filterStatus).ToList());
                     datagridKala.ItemsSource = Kalaes;
+                    pageCount = (int)Math.Ceiling((double)dbCtx.KalaRepository.GetCountForList("", filterStatus) / pageSize);
 
                 }
             }
@@ -375,7 +377,7 @@ namespace SymeNia.MainPages
             filterStatus = -1;
             if (CountAllKala > 0)
             {
-                PageButton_Click(new Button() { Tag = currentPage }, new RoutedEventArgs());
+                PageButton_Click(new Button() { Tag = 1 }, new RoutedEventArgs());
 
             }
         }
@@ -387,7 +389,7 @@ namespace SymeNia.MainPages
             filterStatus = 1;
             if (CountAllKala > 0)
             {
-                PageButton_Click(new Button() { Tag = currentPage }, new RoutedEventArgs());
+                PageButton_Click(new Button() { Tag = 1 }, new RoutedEventArgs());
 
             }
         }
@@ -399,7 +401,7 @@ namespace SymeNia.MainPages
             filterStatus = 0;
             if (CountAllKala > 0)
             {
-                PageButton_Click(new Button() { Tag = currentPage }, new RoutedEventArgs());
+                PageButton_Click(new Button() { Tag = 1 }, new RoutedEventArgs());
 
             }
         }
@@ -436,7 +438,7 @@ namespace SymeNia.MainPages
             }
             if (CountAllKala > 0)
             {
-                PageButton_Click(stkPagingButtons.Children[currentPage - 1], new RoutedEventArgs());
+                PageButton_Click(new Button() { Tag = currentPage }, new RoutedEventArgs());
 
             }
         }
