@@ -37,6 +37,7 @@ namespace SymeNia.AddPages
         bool minimized = false;
         public bool SaveInvoice = false;
         public bool SendAllAuto = false;
+        bool invoiceSaved = false;
         public ObservableCollection<InvoiceDetailViewModel> InvoiceBody = new ObservableCollection<InvoiceDetailViewModel>();
         public ObservableCollection<InvoicePayViewModel> InvoicePay = new ObservableCollection<InvoicePayViewModel>();
         public InvoiceViewModel.ForInvoice InvoiceHeader = new InvoiceViewModel.ForInvoice();
@@ -742,6 +743,8 @@ namespace SymeNia.AddPages
             if (AppSetting.ConnectToTax)
             {
                 SendInvoice();
+                if (!invoiceSaved)
+                    return;
                 if (AppSetting.Demo)
                 {
                     if (IDInvoice == 0)
@@ -792,6 +795,8 @@ namespace SymeNia.AddPages
             if (!CheckInputs())
                 return;
             SendInvoice();
+            if (!invoiceSaved)
+                return;
             if (AppSetting.Demo)
             {
                 if (IDInvoice == 0)
@@ -996,6 +1001,7 @@ namespace SymeNia.AddPages
         //--------------------------------------
         public void SendInvoice()
         {
+            invoiceSaved = false;
             switch ((int)cbxKind.SelectedValue)
             {
                 case 1://فروش
@@ -1074,7 +1080,7 @@ namespace SymeNia.AddPages
                 InvoiceHeader.DateIjadInvoiceMiladi = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
                 var unixTimestampMilisec2 = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
 
-                var dateTime = DateTimeOffset.FromUnixTimeMilliseconds(unixTimestampMilisec).DateTime;
+                var dateTime = DateTimeOffset.FromUnixTimeMilliseconds(unixTimestampMilisec).LocalDateTime;
                 string iYear;
                 iYear = dateTime.Year.ToString().Substring(0, 1);
                 if (iYear == "1")
@@ -1288,7 +1294,7 @@ namespace SymeNia.AddPages
                 InvoiceHeader.DateIjadInvoiceMiladi = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
                 var unixTimestampMilisec2 = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
 
-                var dateTime = DateTimeOffset.FromUnixTimeMilliseconds(unixTimestampMilisec).DateTime;
+                var dateTime = DateTimeOffset.FromUnixTimeMilliseconds(unixTimestampMilisec).LocalDateTime;
                 string iYear;
                 iYear = dateTime.Year.ToString().Substring(0, 1);
                 if (iYear == "1")
@@ -1506,7 +1512,7 @@ namespace SymeNia.AddPages
                 InvoiceHeader.DateIjadInvoiceMiladi = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
                 var unixTimestampMilisec2 = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
 
-                var dateTime = DateTimeOffset.FromUnixTimeMilliseconds(unixTimestampMilisec).DateTime;
+                var dateTime = DateTimeOffset.FromUnixTimeMilliseconds(unixTimestampMilisec).LocalDateTime;
                 string iYear;
                 iYear = dateTime.Year.ToString().Substring(0, 1);
                 if (iYear == "1")
@@ -1725,7 +1731,7 @@ namespace SymeNia.AddPages
                 InvoiceHeader.DateIjadInvoiceMiladi = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
                 var unixTimestampMilisec2 = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
 
-                var dateTime = DateTimeOffset.FromUnixTimeMilliseconds(unixTimestampMilisec).DateTime;
+                var dateTime = DateTimeOffset.FromUnixTimeMilliseconds(unixTimestampMilisec).LocalDateTime;
                 string iYear;
                 iYear = dateTime.Year.ToString().Substring(0, 1);
                 if (iYear == "1")
@@ -1940,7 +1946,7 @@ namespace SymeNia.AddPages
                 InvoiceHeader.DateIjadInvoiceMiladi = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
                 var unixTimestampMilisec2 = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
 
-                var dateTime = DateTimeOffset.FromUnixTimeMilliseconds(unixTimestampMilisec).DateTime;
+                var dateTime = DateTimeOffset.FromUnixTimeMilliseconds(unixTimestampMilisec).LocalDateTime;
                 string iYear;
                 iYear = dateTime.Year.ToString().Substring(0, 1);
                 if (iYear == "1")
@@ -2120,7 +2126,7 @@ namespace SymeNia.AddPages
                 InvoiceHeader.DateIjadInvoiceMiladi = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
                 var unixTimestampMilisec2 = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
 
-                var dateTime = DateTimeOffset.FromUnixTimeMilliseconds(unixTimestampMilisec).DateTime;
+                var dateTime = DateTimeOffset.FromUnixTimeMilliseconds(unixTimestampMilisec).LocalDateTime;
                 string iYear;
                 iYear = dateTime.Year.ToString().Substring(0, 1);
                 if (iYear == "1")
@@ -2289,7 +2295,7 @@ namespace SymeNia.AddPages
                 InvoiceHeader.DateIjadInvoiceMiladi = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
                 var unixTimestampMilisec2 = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
 
-                var dateTime = DateTimeOffset.FromUnixTimeMilliseconds(unixTimestampMilisec).DateTime;
+                var dateTime = DateTimeOffset.FromUnixTimeMilliseconds(unixTimestampMilisec).LocalDateTime;
                 string iYear;
                 iYear = dateTime.Year.ToString().Substring(0, 1);
                 if (iYear == "1")
@@ -2442,48 +2448,48 @@ namespace SymeNia.AddPages
         private void SendForushKind2()
         {
             //----------------
-            long maxRadifInvoice = 0;
-            using (UnitOfWork db = new UnitOfWork(AppSetting.DbName))
-            {
-                if (IDInvoice == 0)
-                    maxRadifInvoice = db.InvoiceRepository.GetMaxRadif();
-                else
-                    maxRadifInvoice = InvoiceHeader.Radif;
-            }
-            InvoiceHeader.Code = long.Parse(Utilities.ZeroIfEmpty(txtCode.Text));
-            InvoiceHeader.Kind = (int)cbxKind.SelectedValue;
-            InvoiceHeader.Olgoo = (int)cbxOlgoo.SelectedValue;
-            InvoiceHeader.Mozoo = (int)cbxMozoo.SelectedValue;
-            InvoiceHeader.KindParvaz = (int)cbxKindParvaz.SelectedValue;
-            InvoiceHeader.Tax17 = double.Parse(Utilities.ZeroIfEmpty(txtTax17.Text));
-            InvoiceHeader.SabtGharardadId = txtSabtGharardadId.Text;
-            if ((int)cbxMozoo.SelectedValue > 1 && cbxMarja.SelectedValue == null && cbxMarja.Text != null)
-                InvoiceHeader.Marja = cbxMarja.Text;
-
-            DateTime dt = Utilities.ConvertToMiladiWithTimeText(txtDate.Text);
-            var unixTimestampMilisec = new DateTimeOffset(dt).ToUnixTimeMilliseconds();
-            InvoiceHeader.DateSodoorInvoice = txtDate.Text;
-            InvoiceHeader.DateSodoorInvoiceMiladi = dt.ToString("yyyy/MM/dd HH:mm:ss");
-            InvoiceHeader.DateIjadInvoice = Utilities.ConvertToShamsiText(DateTime.Now);
-            InvoiceHeader.DateIjadInvoiceMiladi = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
-            var unixTimestampMilisec2 = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
-
-            var dateTime = DateTimeOffset.FromUnixTimeMilliseconds(unixTimestampMilisec).DateTime;
-            string iYear;
-            iYear = dateTime.Year.ToString().Substring(0, 1);
-            if (iYear == "1")
-            {
-                dateTime = Utilities.ConvertToMiladi(dateTime);
-                InvoiceHeader.DateSodoorInvoiceMiladi = Utilities.ConvertToMiladi(dt).ToString("yyyy/MM/dd HH:mm:ss");
-            }
-            var unixTimestampMilisec3 = new DateTimeOffset(dateTime).ToUnixTimeMilliseconds();
-            var taxId = TaxApiService.Instance.TaxIdGenerator.GenerateTaxId(InvoiceHeader.IdTaxCompany, maxRadifInvoice, dateTime);
-            InvoiceHeader.Tasvie = 3;
-            InvoiceHeader.TaxId = taxId;
-            string Header_inno;
-            Header_inno = long.Parse(Utilities.ZeroIfEmpty(txtCode.Text)).ToString("D10");
             try
             {
+                long maxRadifInvoice = 0;
+                using (UnitOfWork db = new UnitOfWork(AppSetting.DbName))
+                {
+                    if (IDInvoice == 0)
+                        maxRadifInvoice = db.InvoiceRepository.GetMaxRadif();
+                    else
+                        maxRadifInvoice = InvoiceHeader.Radif;
+                }
+                InvoiceHeader.Code = long.Parse(Utilities.ZeroIfEmpty(txtCode.Text));
+                InvoiceHeader.Kind = (int)cbxKind.SelectedValue;
+                InvoiceHeader.Olgoo = (int)cbxOlgoo.SelectedValue;
+                InvoiceHeader.Mozoo = (int)cbxMozoo.SelectedValue;
+                InvoiceHeader.KindParvaz = (int)cbxKindParvaz.SelectedValue;
+                InvoiceHeader.Tax17 = double.Parse(Utilities.ZeroIfEmpty(txtTax17.Text));
+                InvoiceHeader.SabtGharardadId = txtSabtGharardadId.Text;
+                if ((int)cbxMozoo.SelectedValue > 1 && cbxMarja.SelectedValue == null && cbxMarja.Text != null)
+                    InvoiceHeader.Marja = cbxMarja.Text;
+
+                DateTime dt = Utilities.ConvertToMiladiWithTimeText(txtDate.Text);
+                var unixTimestampMilisec = new DateTimeOffset(dt).ToUnixTimeMilliseconds();
+                InvoiceHeader.DateSodoorInvoice = txtDate.Text;
+                InvoiceHeader.DateSodoorInvoiceMiladi = dt.ToString("yyyy/MM/dd HH:mm:ss");
+                InvoiceHeader.DateIjadInvoice = Utilities.ConvertToShamsiText(DateTime.Now);
+                InvoiceHeader.DateIjadInvoiceMiladi = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
+                var unixTimestampMilisec2 = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
+
+                var dateTime = DateTimeOffset.FromUnixTimeMilliseconds(unixTimestampMilisec).LocalDateTime;
+                string iYear;
+                iYear = dateTime.Year.ToString().Substring(0, 1);
+                if (iYear == "1")
+                {
+                    dateTime = Utilities.ConvertToMiladi(dateTime);
+                    InvoiceHeader.DateSodoorInvoiceMiladi = Utilities.ConvertToMiladi(dt).ToString("yyyy/MM/dd HH:mm:ss");
+                }
+                var unixTimestampMilisec3 = new DateTimeOffset(dateTime).ToUnixTimeMilliseconds();
+                var taxId = TaxApiService.Instance.TaxIdGenerator.GenerateTaxId(InvoiceHeader.IdTaxCompany, maxRadifInvoice, dateTime);
+                InvoiceHeader.Tasvie = 3;
+                InvoiceHeader.TaxId = taxId;
+                string Header_inno;
+                Header_inno = long.Parse(Utilities.ZeroIfEmpty(txtCode.Text)).ToString("D10");
                 headerDto = new InvoiceHeaderDto
                 {
                     Taxid = taxId,
@@ -2616,48 +2622,48 @@ namespace SymeNia.AddPages
         private void SendTala2()
         {
             //----------------
-            long maxRadifInvoice = 0;
-            using (UnitOfWork db = new UnitOfWork(AppSetting.DbName))
-            {
-                if (IDInvoice == 0)
-                    maxRadifInvoice = db.InvoiceRepository.GetMaxRadif();
-                else
-                    maxRadifInvoice = InvoiceHeader.Radif;
-            }
-            InvoiceHeader.Code = long.Parse(Utilities.ZeroIfEmpty(txtCode.Text));
-            InvoiceHeader.Kind = (int)cbxKind.SelectedValue;
-            InvoiceHeader.Olgoo = (int)cbxOlgoo.SelectedValue;
-            InvoiceHeader.Mozoo = (int)cbxMozoo.SelectedValue;
-            InvoiceHeader.KindParvaz = (int)cbxKindParvaz.SelectedValue;
-            InvoiceHeader.Tax17 = double.Parse(Utilities.ZeroIfEmpty(txtTax17.Text));
-            InvoiceHeader.SabtGharardadId = txtSabtGharardadId.Text;
-            if ((int)cbxMozoo.SelectedValue > 1 && cbxMarja.SelectedValue == null && cbxMarja.Text != null)
-                InvoiceHeader.Marja = cbxMarja.Text;
-
-            DateTime dt = Utilities.ConvertToMiladiWithTimeText(txtDate.Text);
-            var unixTimestampMilisec = new DateTimeOffset(dt).ToUnixTimeMilliseconds();
-            InvoiceHeader.DateSodoorInvoice = txtDate.Text;
-            InvoiceHeader.DateSodoorInvoiceMiladi = dt.ToString("yyyy/MM/dd HH:mm:ss");
-            InvoiceHeader.DateIjadInvoice = Utilities.ConvertToShamsiText(DateTime.Now);
-            InvoiceHeader.DateIjadInvoiceMiladi = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
-            var unixTimestampMilisec2 = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
-
-            var dateTime = DateTimeOffset.FromUnixTimeMilliseconds(unixTimestampMilisec).DateTime;
-            string iYear;
-            iYear = dateTime.Year.ToString().Substring(0, 1);
-            if (iYear == "1")
-            {
-                dateTime = Utilities.ConvertToMiladi(dateTime);
-                InvoiceHeader.DateSodoorInvoiceMiladi = Utilities.ConvertToMiladi(dt).ToString("yyyy/MM/dd HH:mm:ss");
-            }
-            var unixTimestampMilisec3 = new DateTimeOffset(dateTime).ToUnixTimeMilliseconds();
-            var taxId = TaxApiService.Instance.TaxIdGenerator.GenerateTaxId(InvoiceHeader.IdTaxCompany, maxRadifInvoice, dateTime);
-            InvoiceHeader.Tasvie = 3;
-            InvoiceHeader.TaxId = taxId;
-            string Header_inno;
-            Header_inno = long.Parse(Utilities.ZeroIfEmpty(txtCode.Text)).ToString("D10");
             try
             {
+                long maxRadifInvoice = 0;
+                using (UnitOfWork db = new UnitOfWork(AppSetting.DbName))
+                {
+                    if (IDInvoice == 0)
+                        maxRadifInvoice = db.InvoiceRepository.GetMaxRadif();
+                    else
+                        maxRadifInvoice = InvoiceHeader.Radif;
+                }
+                InvoiceHeader.Code = long.Parse(Utilities.ZeroIfEmpty(txtCode.Text));
+                InvoiceHeader.Kind = (int)cbxKind.SelectedValue;
+                InvoiceHeader.Olgoo = (int)cbxOlgoo.SelectedValue;
+                InvoiceHeader.Mozoo = (int)cbxMozoo.SelectedValue;
+                InvoiceHeader.KindParvaz = (int)cbxKindParvaz.SelectedValue;
+                InvoiceHeader.Tax17 = double.Parse(Utilities.ZeroIfEmpty(txtTax17.Text));
+                InvoiceHeader.SabtGharardadId = txtSabtGharardadId.Text;
+                if ((int)cbxMozoo.SelectedValue > 1 && cbxMarja.SelectedValue == null && cbxMarja.Text != null)
+                    InvoiceHeader.Marja = cbxMarja.Text;
+
+                DateTime dt = Utilities.ConvertToMiladiWithTimeText(txtDate.Text);
+                var unixTimestampMilisec = new DateTimeOffset(dt).ToUnixTimeMilliseconds();
+                InvoiceHeader.DateSodoorInvoice = txtDate.Text;
+                InvoiceHeader.DateSodoorInvoiceMiladi = dt.ToString("yyyy/MM/dd HH:mm:ss");
+                InvoiceHeader.DateIjadInvoice = Utilities.ConvertToShamsiText(DateTime.Now);
+                InvoiceHeader.DateIjadInvoiceMiladi = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
+                var unixTimestampMilisec2 = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
+
+                var dateTime = DateTimeOffset.FromUnixTimeMilliseconds(unixTimestampMilisec).LocalDateTime;
+                string iYear;
+                iYear = dateTime.Year.ToString().Substring(0, 1);
+                if (iYear == "1")
+                {
+                    dateTime = Utilities.ConvertToMiladi(dateTime);
+                    InvoiceHeader.DateSodoorInvoiceMiladi = Utilities.ConvertToMiladi(dt).ToString("yyyy/MM/dd HH:mm:ss");
+                }
+                var unixTimestampMilisec3 = new DateTimeOffset(dateTime).ToUnixTimeMilliseconds();
+                var taxId = TaxApiService.Instance.TaxIdGenerator.GenerateTaxId(InvoiceHeader.IdTaxCompany, maxRadifInvoice, dateTime);
+                InvoiceHeader.Tasvie = 3;
+                InvoiceHeader.TaxId = taxId;
+                string Header_inno;
+                Header_inno = long.Parse(Utilities.ZeroIfEmpty(txtCode.Text)).ToString("D10");
                 headerDto = new InvoiceHeaderDto
                 {
                     Taxid = taxId,
@@ -2794,48 +2800,48 @@ namespace SymeNia.AddPages
         private void SendKind3()
         {
             //----------------
-            long maxRadifInvoice = 0;
-            using (UnitOfWork db = new UnitOfWork(AppSetting.DbName))
-            {
-                if (IDInvoice == 0)
-                    maxRadifInvoice = db.InvoiceRepository.GetMaxRadif();
-                else
-                    maxRadifInvoice = InvoiceHeader.Radif;
-            }
-            InvoiceHeader.Code = long.Parse(Utilities.ZeroIfEmpty(txtCode.Text));
-            InvoiceHeader.Kind = (int)cbxKind.SelectedValue;
-            InvoiceHeader.Olgoo = (int)cbxOlgoo.SelectedValue;
-            InvoiceHeader.Mozoo = (int)cbxMozoo.SelectedValue;
-            InvoiceHeader.KindParvaz = (int)cbxKindParvaz.SelectedValue;
-            InvoiceHeader.Tax17 = double.Parse(Utilities.ZeroIfEmpty(txtTax17.Text));
-            InvoiceHeader.SabtGharardadId = txtSabtGharardadId.Text;
-            if ((int)cbxMozoo.SelectedValue > 1 && cbxMarja.SelectedValue == null && cbxMarja.Text != null)
-                InvoiceHeader.Marja = cbxMarja.Text;
-
-            DateTime dt = Utilities.ConvertToMiladiWithTimeText(txtDate.Text);
-            var unixTimestampMilisec = new DateTimeOffset(dt).ToUnixTimeMilliseconds();
-            InvoiceHeader.DateSodoorInvoice = txtDate.Text;
-            InvoiceHeader.DateSodoorInvoiceMiladi = dt.ToString("yyyy/MM/dd HH:mm:ss");
-            InvoiceHeader.DateIjadInvoice = Utilities.ConvertToShamsiText(DateTime.Now);
-            InvoiceHeader.DateIjadInvoiceMiladi = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
-            var unixTimestampMilisec2 = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
-
-            var dateTime = DateTimeOffset.FromUnixTimeMilliseconds(unixTimestampMilisec).DateTime;
-            string iYear;
-            iYear = dateTime.Year.ToString().Substring(0, 1);
-            if (iYear == "1")
-            {
-                dateTime = Utilities.ConvertToMiladi(dateTime);
-                InvoiceHeader.DateSodoorInvoiceMiladi = Utilities.ConvertToMiladi(dt).ToString("yyyy/MM/dd HH:mm:ss");
-            }
-            var unixTimestampMilisec3 = new DateTimeOffset(dateTime).ToUnixTimeMilliseconds();
-            var taxId = TaxApiService.Instance.TaxIdGenerator.GenerateTaxId(InvoiceHeader.IdTaxCompany, maxRadifInvoice, dateTime);
-            InvoiceHeader.Tasvie = 3;
-            InvoiceHeader.TaxId = taxId;
-            string Header_inno;
-            Header_inno = long.Parse(Utilities.ZeroIfEmpty(txtCode.Text)).ToString("D10");
             try
             {
+                long maxRadifInvoice = 0;
+                using (UnitOfWork db = new UnitOfWork(AppSetting.DbName))
+                {
+                    if (IDInvoice == 0)
+                        maxRadifInvoice = db.InvoiceRepository.GetMaxRadif();
+                    else
+                        maxRadifInvoice = InvoiceHeader.Radif;
+                }
+                InvoiceHeader.Code = long.Parse(Utilities.ZeroIfEmpty(txtCode.Text));
+                InvoiceHeader.Kind = (int)cbxKind.SelectedValue;
+                InvoiceHeader.Olgoo = (int)cbxOlgoo.SelectedValue;
+                InvoiceHeader.Mozoo = (int)cbxMozoo.SelectedValue;
+                InvoiceHeader.KindParvaz = (int)cbxKindParvaz.SelectedValue;
+                InvoiceHeader.Tax17 = double.Parse(Utilities.ZeroIfEmpty(txtTax17.Text));
+                InvoiceHeader.SabtGharardadId = txtSabtGharardadId.Text;
+                if ((int)cbxMozoo.SelectedValue > 1 && cbxMarja.SelectedValue == null && cbxMarja.Text != null)
+                    InvoiceHeader.Marja = cbxMarja.Text;
+
+                DateTime dt = Utilities.ConvertToMiladiWithTimeText(txtDate.Text);
+                var unixTimestampMilisec = new DateTimeOffset(dt).ToUnixTimeMilliseconds();
+                InvoiceHeader.DateSodoorInvoice = txtDate.Text;
+                InvoiceHeader.DateSodoorInvoiceMiladi = dt.ToString("yyyy/MM/dd HH:mm:ss");
+                InvoiceHeader.DateIjadInvoice = Utilities.ConvertToShamsiText(DateTime.Now);
+                InvoiceHeader.DateIjadInvoiceMiladi = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
+                var unixTimestampMilisec2 = new DateTimeOffset(DateTime.Now).ToUnixTimeMilliseconds();
+
+                var dateTime = DateTimeOffset.FromUnixTimeMilliseconds(unixTimestampMilisec).LocalDateTime;
+                string iYear;
+                iYear = dateTime.Year.ToString().Substring(0, 1);
+                if (iYear == "1")
+                {
+                    dateTime = Utilities.ConvertToMiladi(dateTime);
+                    InvoiceHeader.DateSodoorInvoiceMiladi = Utilities.ConvertToMiladi(dt).ToString("yyyy/MM/dd HH:mm:ss");
+                }
+                var unixTimestampMilisec3 = new DateTimeOffset(dateTime).ToUnixTimeMilliseconds();
+                var taxId = TaxApiService.Instance.TaxIdGenerator.GenerateTaxId(InvoiceHeader.IdTaxCompany, maxRadifInvoice, dateTime);
+                InvoiceHeader.Tasvie = 3;
+                InvoiceHeader.TaxId = taxId;
+                string Header_inno;
+                Header_inno = long.Parse(Utilities.ZeroIfEmpty(txtCode.Text)).ToString("D10");
                 headerDto = new InvoiceHeaderDto
                 {
                     Taxid = taxId,
@@ -2955,8 +2961,8 @@ namespace SymeNia.AddPages
                     Tasvie = InvoiceHeader.Tasvie,
                     KindParvaz = InvoiceHeader.KindParvaz,
                     Tax17 = InvoiceHeader.Tax17,
-                    CodeParvaneGomroki = InvoiceHeader.CodeParvaneGomroki,
-                    ShomareGhabz = InvoiceHeader.ShomareGhabz,
+                    CodeParvaneGomroki = txtCodeParvaneGomroki.Text,
+                    ShomareGhabz = txtShomareGhabz.Text,
                     SumMabGhablTakhfif = InvoiceHeader.SumMabGhablTakhfif,
                     SumTakhfif = InvoiceHeader.SumTakhfif,
                     SumMabBaadTakhfif = InvoiceHeader.SumMabBaadTakhfif,
@@ -3040,6 +3046,7 @@ namespace SymeNia.AddPages
                     db.InvoicePayRepository.Save();
                 }
             }
+            invoiceSaved = true;
         }
 
         private void btnMinimize_Click(object sender, RoutedEventArgs e)

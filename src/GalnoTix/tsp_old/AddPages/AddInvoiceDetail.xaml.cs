@@ -229,6 +229,10 @@ namespace SymeNia.AddPages
 
         private void CalcForushArzi()
         {
+            txtMizanArz.Text = txtTedad.Text;
+            txtNerkhArzBaRial.Text = txtMablagh.Text;
+            txtMabGhablTakhfif.Text = Math.Floor(double.Parse(Utilities.ZeroIfEmpty(txtMizanArz.Text)) * double.Parse(Utilities.ZeroIfEmpty(txtNerkhArzBaRial.Text))).ToString("#,##0.##;-#,##0");
+            txtMabBaadTakhfif.Text = (Math.Floor(double.Parse(Utilities.ZeroIfEmpty(txtDiffBuySellArz.Text)) * double.Parse(Utilities.ZeroIfEmpty(txtMizanArz.Text))) - Math.Floor(double.Parse(Utilities.ZeroIfEmpty(txtMabTakhfif.Text)))).ToString("#,##0.##;-#,##0");
             if (double.Parse(Utilities.ZeroIfEmpty(txtMabBaadTakhfif.Text)) < 0)
             {
                 winMessageDialog win = new winMessageDialog(false, "هشدار", "مبلغ بعد از تخفیف نباید کمتر از صفر باشد", "warning");
@@ -240,27 +244,11 @@ namespace SymeNia.AddPages
             txtMabMaliat.Text = (double.Parse(Utilities.ZeroIfEmpty(txtNerkhMaliat.Text)) * Math.Floor(double.Parse(Utilities.ZeroIfEmpty(txtMabBaadTakhfif.Text))) / 100).ToString();
             txtMabSaierMaliat.Text = (double.Parse(Utilities.ZeroIfEmpty(txtNerkhSaierMaliat.Text)) * Math.Floor(double.Parse(Utilities.ZeroIfEmpty(txtMabBaadTakhfif.Text))) / 100).ToString();
             txtMabSaierVojooh.Text = (double.Parse(Utilities.ZeroIfEmpty(txtNerkhSaierVojooh.Text)) * Math.Floor(double.Parse(Utilities.ZeroIfEmpty(txtMabBaadTakhfif.Text))) / 100).ToString();
-            txtMizanArz.Text = txtTedad.Text;
-            txtNerkhArzBaRial.Text = txtMablagh.Text;
-            txtMabGhablTakhfif.Text = Math.Floor(double.Parse(Utilities.ZeroIfEmpty(txtMizanArz.Text)) * double.Parse(Utilities.ZeroIfEmpty(txtNerkhArzBaRial.Text))).ToString("#,##0.##;-#,##0");
-            
-            txtMabBaadTakhfif.Text = (Math.Floor(double.Parse(Utilities.ZeroIfEmpty(txtDiffBuySellArz.Text)) * double.Parse(Utilities.ZeroIfEmpty(txtMizanArz.Text))) - Math.Floor(double.Parse(Utilities.ZeroIfEmpty(txtMabTakhfif.Text)))).ToString("#,##0.##;-#,##0");
             txtSumMablagh.Text = (double.Parse(Utilities.ZeroIfEmpty(txtMabMaliat.Text)) + double.Parse(Utilities.ZeroIfEmpty(txtMabGhablTakhfif.Text)) + double.Parse(Utilities.ZeroIfEmpty(txtMabSaierMaliat.Text)) + double.Parse(Utilities.ZeroIfEmpty(txtMabSaierVojooh.Text))).ToString();
         }
 
         private void CalcTala()
         {
-            if (double.Parse(Utilities.ZeroIfEmpty(txtMabBaadTakhfif.Text)) < 0)
-            {
-                winMessageDialog win = new winMessageDialog(false, "هشدار", "مبلغ بعد از تخفیف نباید کمتر از صفر باشد", "warning");
-                win.ShowDialog();
-                txtMabTakhfif.Text = "0";
-                ChangeValues();
-            }
-
-            txtMabSaierMaliat.Text = (double.Parse(Utilities.ZeroIfEmpty(txtNerkhSaierMaliat.Text)) * Math.Floor(double.Parse(Utilities.ZeroIfEmpty(txtSumOjrat.Text))) / 100).ToString();
-            txtMabSaierVojooh.Text = (double.Parse(Utilities.ZeroIfEmpty(txtNerkhSaierVojooh.Text)) * Math.Floor(double.Parse(Utilities.ZeroIfEmpty(txtSumOjrat.Text))) / 100).ToString();
-
             if (long.Parse(Utilities.ZeroIfEmpty(txtOjratSakht.Text)) > double.Parse(Utilities.ZeroIfEmpty(txtMablagh.Text)))
             {
                 winMessageDialog win = new winMessageDialog(false, "هشدار", "مبلغ اجرت ساخت باید کمتر از مبلغ واحد باشد", "warning");
@@ -286,6 +274,15 @@ namespace SymeNia.AddPages
             }
 
             txtMabBaadTakhfif.Text = (Math.Floor(double.Parse(Utilities.ZeroIfEmpty(txtMabGhablTakhfif.Text))) + Math.Floor(double.Parse(Utilities.ZeroIfEmpty(txtSumOjrat.Text))) - Math.Floor(double.Parse(Utilities.ZeroIfEmpty(txtMabTakhfif.Text)))).ToString("#,##0.##;-#,##0");
+            if (double.Parse(Utilities.ZeroIfEmpty(txtMabBaadTakhfif.Text)) < 0)
+            {
+                winMessageDialog win = new winMessageDialog(false, "هشدار", "مبلغ بعد از تخفیف نباید کمتر از صفر باشد", "warning");
+                win.ShowDialog();
+                txtMabTakhfif.Text = "0";
+                ChangeValues();
+            }
+            txtMabSaierMaliat.Text = (double.Parse(Utilities.ZeroIfEmpty(txtNerkhSaierMaliat.Text)) * Math.Floor(double.Parse(Utilities.ZeroIfEmpty(txtSumOjrat.Text))) / 100).ToString();
+            txtMabSaierVojooh.Text = (double.Parse(Utilities.ZeroIfEmpty(txtNerkhSaierVojooh.Text)) * Math.Floor(double.Parse(Utilities.ZeroIfEmpty(txtSumOjrat.Text))) / 100).ToString();
 
             txtSumMablagh.Text = (double.Parse(Utilities.ZeroIfEmpty(txtMabMaliat.Text)) + double.Parse(Utilities.ZeroIfEmpty(txtMabBaadTakhfif.Text)) + double.Parse(Utilities.ZeroIfEmpty(txtMabSaierMaliat.Text)) + double.Parse(Utilities.ZeroIfEmpty(txtMabSaierVojooh.Text))).ToString();
         }
