@@ -50,10 +50,10 @@ namespace SymeNia
 
         private void btnOk_Click(object sender, RoutedEventArgs e)
         {
-            int month = int.Parse(((ComboBoxItem)cbxMonth.SelectedItem).Tag.ToString());
-            string date = int.Parse(txtYear.Text).ToString("0000") + "/" + month.ToString("00") + "/" + int.Parse(txtDay.Text).ToString("00") + " " + txtTime.Text + ":02";
             try
             {
+                int month = int.Parse(((ComboBoxItem)cbxMonth.SelectedItem).Tag.ToString());
+                string date = int.Parse(txtYear.Text).ToString("0000") + "/" + month.ToString("00") + "/" + int.Parse(txtDay.Text).ToString("00") + " " + txtTime.Text + ":02";
                 if (!SymeNia.Utilities.IsDatePersia(int.Parse(txtYear.Text).ToString("0000") + "/" + month.ToString("00") + "/" + int.Parse(txtDay.Text).ToString("00")))
                 {
                     var w = new winMessageDialog(false, "خطا", "تاریخ وارد شده نامعتبر است لطفا دوباره سعی کنید", "error");

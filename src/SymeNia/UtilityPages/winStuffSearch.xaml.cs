@@ -194,20 +194,27 @@ namespace SymeNia.UtilityPages
                     url = unitOfWork.ApplicationSettingRepository.GetByKey("stuffid_url")?.Value ?? url;
                 }
 
-                await client.DownloadFileTaskAsync(url, zipPath);
-
-                string appPath2 = AppDomain.CurrentDomain.BaseDirectory;
-                string zipPath2 = System.IO.Path.Combine(appPath2, "AllStuffId.zip");
-
-                if (File.Exists(zipPath2))
+                try
                 {
-                    using (var zip = Ionic.Zip.ZipFile.Read(zipPath2))
+                    await client.DownloadFileTaskAsync(url, zipPath);
+
+                    string appPath2 = AppDomain.CurrentDomain.BaseDirectory;
+                    string zipPath2 = System.IO.Path.Combine(appPath2, "AllStuffId.zip");
+
+                    if (File.Exists(zipPath2))
                     {
-                        foreach (var entry in zip)
+                        using (var zip = Ionic.Zip.ZipFile.Read(zipPath2))
                         {
-                            entry.Extract(appPath, Ionic.Zip.ExtractExistingFileAction.OverwriteSilently);
+                            foreach (var entry in zip)
+                            {
+                                entry.Extract(appPath, Ionic.Zip.ExtractExistingFileAction.OverwriteSilently);
+                            }
                         }
                     }
+                }
+                catch (Exception ex)
+                {
+                    new winMessageDialog(false, "خطا", "دریافت فایل شناسه کالا و خدمات با خطا مواجه شد" + Environment.NewLine + ex.Message, "error").ShowDialog();
                 }
                 
                 datagridStuffId.IsEnabled = true;

@@ -61,7 +61,16 @@ namespace SymeNia.UtilityPages
                 string appPath = AppDomain.CurrentDomain.BaseDirectory;
                 string zipPath = System.IO.Path.Combine(appPath, "UpdateFile.zip");
                 
-                await client.DownloadFileTaskAsync(UrlDownload, zipPath);
+                try
+                {
+                    await client.DownloadFileTaskAsync(UrlDownload, zipPath);
+                }
+                catch (Exception ex)
+                {
+                    btnUpdate.IsEnabled = true;
+                    new MainPages.winMessageDialog(false, "خطا", "دریافت فایل بروزرسانی با خطا مواجه شد" + Environment.NewLine + ex.Message, "error").ShowDialog();
+                    return;
+                }
                 
                 btnUpdate.IsEnabled = true;
 

@@ -118,22 +118,24 @@ namespace SymeNia.UtilityPages
                 txtButtonSave.Text = "در حال ذخیره اطلاعات ...";
                 btnSave.IsEnabled = false;
                 lblPleaseWait.Visibility = Visibility.Visible;
+                int taxIdIndex = cbxTaxId.SelectedIndex;
+                int statusIndex = cbxStatus.SelectedIndex;
 
                 Thread thread = new Thread(() =>
                 {
-                    this.Dispatcher.Invoke(() =>
+                    try
                     {
                         using (UnitOfWork uw = new UnitOfWork(Models.AppSetting.DbName))
                         {
                             foreach (var item in dataSource)
                             {
-                                var taxId = cbxTaxId.SelectedIndex != 0 ? item[cbxTaxId.SelectedIndex - 1]?.ToString() : null;
+                                var taxId = taxIdIndex != 0 ? item[taxIdIndex - 1]?.ToString() : null;
                                 if (!string.IsNullOrEmpty(taxId))
                                 {
                                     var invoiceTable = uw.InvoiceRepository.GetByTaxId(taxId);
                                     if (invoiceTable != null)
                                     {
-                                        invoiceTable.StatusTaxSite = item[cbxStatus.SelectedIndex - 1]?.ToString();
+                                        invoiceTable.StatusTaxSite = item[statusIndex - 1]?.ToString();
                                         uw.InvoiceRepository.Update(invoiceTable);
                                     }
                                 }
@@ -142,16 +144,30 @@ namespace SymeNia.UtilityPages
                             uw.InvoiceRepository.Save();
                         }
 
-                        btnSave.IsEnabled = true;
-                        txtButtonSave.Text = "انتقال اطلاعات به وضعیت صورتحساب";
-                        lblPleaseWait.Visibility = Visibility.Collapsed;
+                        this.Dispatcher.Invoke(() =>
+                        {
+                            btnSave.IsEnabled = true;
+                            txtButtonSave.Text = "انتقال اطلاعات به وضعیت صورتحساب";
+                            lblPleaseWait.Visibility = Visibility.Collapsed;
 
-                        new winMessageDialog(false, "عملیات موفق", "انتقال اطلاعات وضعیت صورتحساب در کارپوشه با موفقیت انجام پذیرفت", "success") { ShowInTaskbar = false, Owner = Application.Current.MainWindow }.ShowDialog();
-                        var mainPage = (MainWindow)Application.Current.MainWindow;
-                        mainPage.frmMain.NavigationService.Navigate(null);
-                        mainPage.frmMain.NavigationService.Navigate(new usercontrolInvoice());
-                        Close();
-                    });
+                            new winMessageDialog(false, "عملیات موفق", "انتقال اطلاعات وضعیت صورتحساب در کارپوشه با موفقیت انجام پذیرفت", "success") { ShowInTaskbar = false, Owner = Application.Current.MainWindow }.ShowDialog();
+                            var mainPage = (MainWindow)Application.Current.MainWindow;
+                            mainPage.frmMain.NavigationService.Navigate(null);
+                            mainPage.frmMain.NavigationService.Navigate(new usercontrolInvoice());
+                            Close();
+                        });
+                    }
+                    catch (Exception ex)
+                    {
+                        this.Dispatcher.Invoke(() =>
+                        {
+                            btnSave.IsEnabled = true;
+                            txtButtonSave.Text = "انتقال اطلاعات به وضعیت صورتحساب";
+                            lblPleaseWait.Visibility = Visibility.Collapsed;
+
+                            new winMessageDialog(false, "خطا", "ذخیره اطلاعات با خطا مواجه شد" + Environment.NewLine + ex.Message, "error") { ShowInTaskbar = false, Owner = Application.Current.MainWindow }.ShowDialog();
+                        });
+                    }
                 });
                 thread.IsBackground = true;
                 thread.SetApartmentState(ApartmentState.STA);
@@ -204,49 +220,60 @@ namespace SymeNia.UtilityPages
 
             Thread thread = new Thread(() =>
             {
-                dataSource.Clear();
-                ExcelWorksheet worksheet = excelPackage.Workbook.Worksheets[selectedSheet];
-
-                for (int row = 2; row <= worksheet.Dimension.End.Row; row++)
+                try
                 {
-                    List<object> rowValues = new List<object>();
-                    for (int column = 1; column <= worksheet.Dimension.End.Column; column++)
+                    dataSource.Clear();
+                    ExcelWorksheet worksheet = excelPackage.Workbook.Worksheets[selectedSheet];
+
+                    for (int row = 2; row <= worksheet.Dimension.End.Row; row++)
                     {
-                        var cell = worksheet.Cells[row, column];
-
-                        // شرط اضافه برای بررسی خالی بودن سلول
-                        rowValues.Add(string.IsNullOrWhiteSpace(cell?.Text) ? null : cell.Value);
-                    }
-                    dataSource.Add(rowValues.ToArray());
-                }
-
-                ExcelRange headerRow = worksheet.Cells[1, 1, 1, worksheet.Dimension.End.Column];
-
-                this.Dispatcher.Invoke(() =>
-                {
-                    datagridKala.Columns.Clear();
-                    cbxTaxId.Items.Clear();
-                    cbxStatus.Items.Clear();
-                    cbxTaxId.Items.Add("انتخاب کنید");
-                    cbxStatus.Items.Add("انتخاب کنید");
-                    foreach (ExcelRangeBase cell in headerRow)
-                    {
-                        var column = new DataGridTextColumn
+                        List<object> rowValues = new List<object>();
+                        for (int column = 1; column <= worksheet.Dimension.End.Column; column++)
                         {
-                            Header = cell.Text,
-                            Binding = new Binding($"[{cell.Start.Column - 1}]"), //به این دلیل که ایندکس کلاس دیتاگرید از صفر شروع می شود
-                            MinWidth = 100
-                        };
-                        datagridKala.Columns.Add(column);
-                        cbxTaxId.Items.Add(cell.Text);
-                        cbxStatus.Items.Add(cell.Text);
+                            var cell = worksheet.Cells[row, column];
+
+                            // شرط اضافه برای بررسی خالی بودن سلول
+                            rowValues.Add(string.IsNullOrWhiteSpace(cell?.Text) ? null : cell.Value);
+                        }
+                        dataSource.Add(rowValues.ToArray());
                     }
-                    cbxTaxId.SelectedIndex = 0;
-                    cbxStatus.SelectedIndex = 0;
-                    datagridKala.ItemsSource = dataSource;
-                    lblPleaseWait.Visibility = Visibility.Collapsed;
-                    ReadTemplateExcel();
-                });
+
+                    ExcelRange headerRow = worksheet.Cells[1, 1, 1, worksheet.Dimension.End.Column];
+
+                    this.Dispatcher.Invoke(() =>
+                    {
+                        datagridKala.Columns.Clear();
+                        cbxTaxId.Items.Clear();
+                        cbxStatus.Items.Clear();
+                        cbxTaxId.Items.Add("انتخاب کنید");
+                        cbxStatus.Items.Add("انتخاب کنید");
+                        foreach (ExcelRangeBase cell in headerRow)
+                        {
+                            var column = new DataGridTextColumn
+                            {
+                                Header = cell.Text,
+                                Binding = new Binding($"[{cell.Start.Column - 1}]"), //به این دلیل که ایندکس کلاس دیتاگرید از صفر شروع می شود
+                                MinWidth = 100
+                            };
+                            datagridKala.Columns.Add(column);
+                            cbxTaxId.Items.Add(cell.Text);
+                            cbxStatus.Items.Add(cell.Text);
+                        }
+                        cbxTaxId.SelectedIndex = 0;
+                        cbxStatus.SelectedIndex = 0;
+                        datagridKala.ItemsSource = dataSource;
+                        lblPleaseWait.Visibility = Visibility.Collapsed;
+                        ReadTemplateExcel();
+                    });
+                }
+                catch (Exception ex)
+                {
+                    this.Dispatcher.Invoke(() =>
+                    {
+                        lblPleaseWait.Visibility = Visibility.Collapsed;
+                        new winMessageDialog(false, "خطا", "خطا در خواندن شیت اکسل" + Environment.NewLine + ex.Message, "error") { ShowInTaskbar = false, Owner = Application.Current.MainWindow }.ShowDialog();
+                    });
+                }
             });
             thread.IsBackground = true;
             thread.SetApartmentState(ApartmentState.STA);

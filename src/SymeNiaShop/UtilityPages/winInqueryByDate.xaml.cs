@@ -37,12 +37,12 @@ namespace SymeNia.UtilityPages
         //شروع بروزرسانی صورتحساب های ارسالی بر اساس تاریخ
         private void btnOk_Click(object sender, RoutedEventArgs e)
         {
-            var month = int.Parse(((ComboBoxItem)cbxMonth.SelectedItem).Tag.ToString());
-            var dateInquiry = int.Parse(txtYear.Text).ToString("0000") + month.ToString("00") + int.Parse(txtDay.Text).ToString("00");
-
-            var dateForSearchInDatabase = int.Parse(txtYear.Text).ToString("0000") + "/" + month.ToString("00") + "/" + int.Parse(txtDay.Text).ToString("00");
             try
             {
+                var month = int.Parse(((ComboBoxItem)cbxMonth.SelectedItem).Tag.ToString());
+                var dateInquiry = int.Parse(txtYear.Text).ToString("0000") + month.ToString("00") + int.Parse(txtDay.Text).ToString("00");
+
+                var dateForSearchInDatabase = int.Parse(txtYear.Text).ToString("0000") + "/" + month.ToString("00") + "/" + int.Parse(txtDay.Text).ToString("00");
                 List<TaxCollectData.Library.Dto.Content.InquiryResultModel> listOfInquiry = null;
                 if(!Utilities.IsDatePersia(int.Parse(txtYear.Text).ToString("0000") + "/" + month.ToString("00") + "/" + int.Parse(txtDay.Text).ToString("00")))
                 {

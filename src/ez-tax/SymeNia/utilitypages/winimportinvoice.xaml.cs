@@ -156,40 +156,51 @@ namespace SymeNia.UtilityPages
 
             Thread thread = new Thread(() =>
             {
-                dataSource.Clear();
-                var worksheet = excelPackage.Workbook.Worksheets[selectedSheet];
-                // Extract data
-                for (int row = 2; row <= worksheet.Dimension.End.Row; row++)
+                try
                 {
-                    var rowData = new List<object>();
-                    for (int col = 1; col <= worksheet.Dimension.End.Column; col++)
+                    dataSource.Clear();
+                    var worksheet = excelPackage.Workbook.Worksheets[selectedSheet];
+                    // Extract data
+                    for (int row = 2; row <= worksheet.Dimension.End.Row; row++)
                     {
-                        var cell = worksheet.Cells[row, col];
-                        rowData.Add(string.IsNullOrWhiteSpace(cell.Text) ? null : cell.Value);
-                    }
-                    dataSource.Add(rowData.ToArray());
-                }
-                var headerRow = worksheet.Cells[1, 1, 1, worksheet.Dimension.End.Column];
-                this.Dispatcher.Invoke(() =>
-                {
-                    datagridInvoice.Columns.Clear();
-                    ClearAndResetComboBoxes();
-                    foreach (var headerCell in headerRow)
-                    {
-                        DataGridTextColumn column = new DataGridTextColumn
+                        var rowData = new List<object>();
+                        for (int col = 1; col <= worksheet.Dimension.End.Column; col++)
                         {
-                            Header = headerCell.Text,
-                            Binding = new Binding($"[{headerCell.Start.Column - 1}]"),
-                            MinWidth = 100
-                        };
-                        datagridInvoice.Columns.Add(column);
-                        AddHeaderToComboBoxes(headerCell.Text);
+                            var cell = worksheet.Cells[row, col];
+                            rowData.Add(string.IsNullOrWhiteSpace(cell.Text) ? null : cell.Value);
+                        }
+                        dataSource.Add(rowData.ToArray());
                     }
-                    SetComboBoxesDefaultSelection();
-                    datagridInvoice.ItemsSource = dataSource;
-                    lblPleaseWait.Visibility = Visibility.Collapsed;
-                    ReadTemplateExcel();
-                });
+                    var headerRow = worksheet.Cells[1, 1, 1, worksheet.Dimension.End.Column];
+                    this.Dispatcher.Invoke(() =>
+                    {
+                        datagridInvoice.Columns.Clear();
+                        ClearAndResetComboBoxes();
+                        foreach (var headerCell in headerRow)
+                        {
+                            DataGridTextColumn column = new DataGridTextColumn
+                            {
+                                Header = headerCell.Text,
+                                Binding = new Binding($"[{headerCell.Start.Column - 1}]"),
+                                MinWidth = 100
+                            };
+                            datagridInvoice.Columns.Add(column);
+                            AddHeaderToComboBoxes(headerCell.Text);
+                        }
+                        SetComboBoxesDefaultSelection();
+                        datagridInvoice.ItemsSource = dataSource;
+                        lblPleaseWait.Visibility = Visibility.Collapsed;
+                        ReadTemplateExcel();
+                    });
+                }
+                catch (Exception ex)
+                {
+                    this.Dispatcher.Invoke(() =>
+                    {
+                        lblPleaseWait.Visibility = Visibility.Collapsed;
+                        new winMessageDialog(false, "خطا", "خطا در خواندن شیت اکسل" + Environment.NewLine + ex.Message, "error").ShowDialog();
+                    });
+                }
             });
             thread.IsBackground = true;
             thread.SetApartmentState(ApartmentState.STA);
@@ -533,10 +544,11 @@ namespace SymeNia.UtilityPages
 
         private void SendValuesToInvoice(long numInvoice)
         {
-            object codeCustomerValue = GetValueByInvoice(cbxCodeCustomerInvoice.SelectedIndex - 1, numInvoice);
+            object codeCustomerValue = cbxCodeCustomerInvoice.Visibility == Visibility.Visible ? GetValueByInvoice(cbxCodeCustomerInvoice.SelectedIndex - 1, numInvoice) : null;
             string codeInvoice = GetValueByInvoice(cbxCodeInvoice.SelectedIndex - 1, numInvoice).ToString();
-            string dateInvoice = GetValueByInvoice(cbxDateInvoice.SelectedIndex - 1, numInvoice).ToString();
-            dateInvoice = Utilities.DateFormated(dateInvoice);
+            string dateInvoice = cbxDateInvoice.Visibility == Visibility.Visible ? GetValueByInvoice(cbxDateInvoice.SelectedIndex - 1, numInvoice).ToString() : null;
+            if (dateInvoice != null)
+                dateInvoice = Utilities.DateFormated(dateInvoice);
 
             AddPages.AddInvoice formInvoice = new AddPages.AddInvoice();
             formInvoice.ShowInTaskbar = false;
