@@ -743,8 +743,6 @@ namespace SymeNia.AddPages
             if (AppSetting.ConnectToTax)
             {
                 SendInvoice();
-                if (!invoiceSaved)
-                    return;
                 if (AppSetting.Demo)
                 {
                     if (IDInvoice == 0)
@@ -770,6 +768,8 @@ namespace SymeNia.AddPages
                         }
                     }
                 }
+                if (!invoiceSaved)
+                    return;
                 MainWindow mainwindow = (MainWindow)System.Windows.Application.Current.MainWindow;
                 mainwindow.frmMain.NavigationService.Navigate(null);
                 mainwindow.frmMain.NavigationService.Navigate(new SymeNia.MainPages.usercontrolInvoice());
@@ -795,8 +795,6 @@ namespace SymeNia.AddPages
             if (!CheckInputs())
                 return;
             SendInvoice();
-            if (!invoiceSaved)
-                return;
             if (AppSetting.Demo)
             {
                 if (IDInvoice == 0)
@@ -822,6 +820,8 @@ namespace SymeNia.AddPages
                     }
                 }
             }
+            if (!invoiceSaved)
+                return;
             MainWindow mainwindow = (MainWindow)System.Windows.Application.Current.MainWindow;
             mainwindow.frmMain.NavigationService.Navigate(null);
             mainwindow.frmMain.NavigationService.Navigate(new SymeNia.MainPages.usercontrolInvoice());
