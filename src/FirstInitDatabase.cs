@@ -228,10 +228,10 @@ namespace SymeNia
                 newUserAdmin.Parameters.AddWithValue("@Password", Utilities.HashPassword("8"));
                 newUserAdmin.ExecuteNonQuery();
 
-                List<Status> libl = new List<Status>();
-                libl.Add(new Status { ID = "1",StatusName = "فعال" });
-                libl.Add(new Status { ID = "0", StatusName = "غیرفعال" });
-                foreach (var itemLib in libl)
+                List<Status> Statuss = new List<Status>();
+                Statuss.Add(new Status { ID = "1",StatusName = "فعال" });
+                Statuss.Add(new Status { ID = "0", StatusName = "غیرفعال" });
+                foreach (var itemLib in Statuss)
                 {
                     SQLiteCommand libprop = new SQLiteCommand(@" INSERT INTO Status (ID,StatusName)" +
                         @" VALUES (@ID,@StatusName) ", myConnection);
@@ -455,100 +455,100 @@ namespace SymeNia
             }
 
             //ایجاد لیست واحد ها
-            List<Vahed> liblist = new List<Vahed>();
-            liblist.Add(new Vahed { ID = "1627", VahedName = "عدد" });
-            liblist.Add(new Vahed { ID = "1624", VahedName = "کارتن" });
-            liblist.Add(new Vahed { ID = "164", VahedName = "کیلوگرم" });
-            liblist.Add(new Vahed { ID = "1613", VahedName = "جعبه" });
-            liblist.Add(new Vahed { ID = "1618", VahedName = "توپ" });
-            liblist.Add(new Vahed { ID = "1619", VahedName = "ست" });
-            liblist.Add(new Vahed { ID = "1620", VahedName = "دست" });
-            liblist.Add(new Vahed { ID = "1628", VahedName = "بسته" });
-            liblist.Add(new Vahed { ID = "1654", VahedName = "ورق" });
-            liblist.Add(new Vahed { ID = "1646", VahedName = "شاخه" });
-            liblist.Add(new Vahed { ID = "1644", VahedName = "قوطی" });
-            liblist.Add(new Vahed { ID = "1617", VahedName = "جلد" });
-            liblist.Add(new Vahed { ID = "1629", VahedName = "پاکت" });
-            liblist.Add(new Vahed { ID = "1631", VahedName = "دستگاه" });
-            liblist.Add(new Vahed { ID = "16114", VahedName = "قطعه" });
-            liblist.Add(new Vahed { ID = "16115", VahedName = "سانتي متر" });
-            liblist.Add(new Vahed { ID = "16116", VahedName = "سانتي متر مربع" });
-            liblist.Add(new Vahed { ID = "1640", VahedName = "تخته" });
-            liblist.Add(new Vahed { ID = "1641", VahedName = "رول" });
-            liblist.Add(new Vahed { ID = "1642", VahedName = "طاقه" });
-            liblist.Add(new Vahed { ID = "1643", VahedName = "جفت" });
-            liblist.Add(new Vahed { ID = "1645", VahedName = "مترمربع" });
-            liblist.Add(new Vahed { ID = "1611", VahedName = "لنگه" });
-            liblist.Add(new Vahed { ID = "1612", VahedName = "عدل" });
-            liblist.Add(new Vahed { ID = "1649", VahedName = "پالت" });
-            liblist.Add(new Vahed { ID = "1661", VahedName = "دوجین" });
-            liblist.Add(new Vahed { ID = "1668", VahedName = "رینگ(حلقه)" });
-            liblist.Add(new Vahed { ID = "1673", VahedName = "قراص" });
-            liblist.Add(new Vahed { ID = "1694", VahedName = "قراصه (bundle)" });
-            liblist.Add(new Vahed { ID = "1637", VahedName = "لیتر" });
-            liblist.Add(new Vahed { ID = "1650", VahedName = "ساشه" });
-            liblist.Add(new Vahed { ID = "1683", VahedName = "کپسول" });
-            liblist.Add(new Vahed { ID = "1656", VahedName = "بندیل" });
-            liblist.Add(new Vahed { ID = "1630", VahedName = "حلقه(رول)" });
-            liblist.Add(new Vahed { ID = "163", VahedName = "قالب" });
-            liblist.Add(new Vahed { ID = "1660", VahedName = "شانه" });
-            liblist.Add(new Vahed { ID = "1647", VahedName = "مترمکعب" });
-            liblist.Add(new Vahed { ID = "1689", VahedName = "ثوب" });
-            liblist.Add(new Vahed { ID = "1690", VahedName = "نیم دوجین" });
-            liblist.Add(new Vahed { ID = "1635", VahedName = "قرقره" });
-            liblist.Add(new Vahed { ID = "1638", VahedName = "بطری" });
-            liblist.Add(new Vahed { ID = "161", VahedName = "برگ" });
-            liblist.Add(new Vahed { ID = "1625", VahedName = "سطل" });
-            liblist.Add(new Vahed { ID = "162", VahedName = "تیوب" });
-            liblist.Add(new Vahed { ID = "165", VahedName = "متر" });
-            liblist.Add(new Vahed { ID = "1610", VahedName = "کلاف" });
-            liblist.Add(new Vahed { ID = "1615", VahedName = "کیسه" });
-            liblist.Add(new Vahed { ID = "1680", VahedName = "طغرا" });
-            liblist.Add(new Vahed { ID = "1639", VahedName = "بشکه" });
-            liblist.Add(new Vahed { ID = "1614", VahedName = "گالن" });
-            liblist.Add(new Vahed { ID = "1687", VahedName = "فاقد بسته بندی" });
-            liblist.Add(new Vahed { ID = "1693", VahedName = "کارتن (master case)" });
-            liblist.Add(new Vahed { ID = "166", VahedName = "صفحه" });
-            liblist.Add(new Vahed { ID = "1666", VahedName = "مخزن" });
-            liblist.Add(new Vahed { ID = "1626", VahedName = "تانکر" });
-            liblist.Add(new Vahed { ID = "1648", VahedName = "دبه" });
-            liblist.Add(new Vahed { ID = "1684", VahedName = "سبد" });
-            liblist.Add(new Vahed { ID = "169", VahedName = "تن" });
-            liblist.Add(new Vahed { ID = "1651", VahedName = "بانکه" });
-            liblist.Add(new Vahed { ID = "1633", VahedName = "سیلندر" });
-            liblist.Add(new Vahed { ID = "1679", VahedName = "فوت مربع" });
-            liblist.Add(new Vahed { ID = "168", VahedName = "حلب" });
-            liblist.Add(new Vahed { ID = "1665", VahedName = "شیت" });
-            liblist.Add(new Vahed { ID = "1659", VahedName = "چلیک" });
-            liblist.Add(new Vahed { ID = "1636", VahedName = "جام" });
-            liblist.Add(new Vahed { ID = "1622", VahedName = "گرم" });
-            liblist.Add(new Vahed { ID = "1616", VahedName = "نخ" });
-            liblist.Add(new Vahed { ID = "1652", VahedName = "شعله" });
-            liblist.Add(new Vahed { ID = "1678", VahedName = "قیراط" });
-            liblist.Add(new Vahed { ID = "16100", VahedName = "میلی لیتر" });
-            liblist.Add(new Vahed { ID = "16101", VahedName = "میلی متر" });
-            liblist.Add(new Vahed { ID = "16102", VahedName = "میلی گرم" });
-            liblist.Add(new Vahed { ID = "16103", VahedName = "ساعت" });
-            liblist.Add(new Vahed { ID = "16104", VahedName = "روز" });
-            liblist.Add(new Vahed { ID = "16105", VahedName = "تن کیلومتر" });
-            liblist.Add(new Vahed { ID = "1669", VahedName = "تن کیلووات ساعت" });
-            liblist.Add(new Vahed { ID = "1676", VahedName = "نفر" });
-            liblist.Add(new Vahed { ID = "16110", VahedName = "ثانیه" });
-            liblist.Add(new Vahed { ID = "16111", VahedName = "دقیقه" });
-            liblist.Add(new Vahed { ID = "16112", VahedName = "ماه" });
-            liblist.Add(new Vahed { ID = "16113", VahedName = "سال" });
-            liblist.Add(new Vahed { ID = "1632", VahedName = "فروند" });
-            liblist.Add(new Vahed { ID = "1653", VahedName = "واحد" });
-            liblist.Add(new Vahed { ID = "16108", VahedName = "لیوان" });
-            liblist.Add(new Vahed { ID = "16117", VahedName = "نوبت" });
-            liblist.Add(new Vahed { ID = "16118", VahedName = "مگاوات ساعت" });
-            liblist.Add(new Vahed { ID = "16119", VahedName = "گیگا بایت بر ثانیه" });
-            liblist.Add(new Vahed { ID = "1681", VahedName = "ویال" });
-            liblist.Add(new Vahed { ID = "1667", VahedName = "حلقه(دیسك)" });
-            liblist.Add(new Vahed { ID = "16120", VahedName = "نسخه(جلد)" });
-            liblist.Add(new Vahed { ID = "16121", VahedName = "نفر - ساعت" });
-            liblist.Add(new Vahed { ID = "16122", VahedName = "کیلومتر" });
-            foreach (var item in liblist)
+            List<Vahed> Vaheds = new List<Vahed>();
+            Vaheds.Add(new Vahed { ID = "1627", VahedName = "عدد" });
+            Vaheds.Add(new Vahed { ID = "1624", VahedName = "کارتن" });
+            Vaheds.Add(new Vahed { ID = "164", VahedName = "کیلوگرم" });
+            Vaheds.Add(new Vahed { ID = "1613", VahedName = "جعبه" });
+            Vaheds.Add(new Vahed { ID = "1618", VahedName = "توپ" });
+            Vaheds.Add(new Vahed { ID = "1619", VahedName = "ست" });
+            Vaheds.Add(new Vahed { ID = "1620", VahedName = "دست" });
+            Vaheds.Add(new Vahed { ID = "1628", VahedName = "بسته" });
+            Vaheds.Add(new Vahed { ID = "1654", VahedName = "ورق" });
+            Vaheds.Add(new Vahed { ID = "1646", VahedName = "شاخه" });
+            Vaheds.Add(new Vahed { ID = "1644", VahedName = "قوطی" });
+            Vaheds.Add(new Vahed { ID = "1617", VahedName = "جلد" });
+            Vaheds.Add(new Vahed { ID = "1629", VahedName = "پاکت" });
+            Vaheds.Add(new Vahed { ID = "1631", VahedName = "دستگاه" });
+            Vaheds.Add(new Vahed { ID = "16114", VahedName = "قطعه" });
+            Vaheds.Add(new Vahed { ID = "16115", VahedName = "سانتي متر" });
+            Vaheds.Add(new Vahed { ID = "16116", VahedName = "سانتي متر مربع" });
+            Vaheds.Add(new Vahed { ID = "1640", VahedName = "تخته" });
+            Vaheds.Add(new Vahed { ID = "1641", VahedName = "رول" });
+            Vaheds.Add(new Vahed { ID = "1642", VahedName = "طاقه" });
+            Vaheds.Add(new Vahed { ID = "1643", VahedName = "جفت" });
+            Vaheds.Add(new Vahed { ID = "1645", VahedName = "مترمربع" });
+            Vaheds.Add(new Vahed { ID = "1611", VahedName = "لنگه" });
+            Vaheds.Add(new Vahed { ID = "1612", VahedName = "عدل" });
+            Vaheds.Add(new Vahed { ID = "1649", VahedName = "پالت" });
+            Vaheds.Add(new Vahed { ID = "1661", VahedName = "دوجین" });
+            Vaheds.Add(new Vahed { ID = "1668", VahedName = "رینگ(حلقه)" });
+            Vaheds.Add(new Vahed { ID = "1673", VahedName = "قراص" });
+            Vaheds.Add(new Vahed { ID = "1694", VahedName = "قراصه (bundle)" });
+            Vaheds.Add(new Vahed { ID = "1637", VahedName = "لیتر" });
+            Vaheds.Add(new Vahed { ID = "1650", VahedName = "ساشه" });
+            Vaheds.Add(new Vahed { ID = "1683", VahedName = "کپسول" });
+            Vaheds.Add(new Vahed { ID = "1656", VahedName = "بندیل" });
+            Vaheds.Add(new Vahed { ID = "1630", VahedName = "حلقه(رول)" });
+            Vaheds.Add(new Vahed { ID = "163", VahedName = "قالب" });
+            Vaheds.Add(new Vahed { ID = "1660", VahedName = "شانه" });
+            Vaheds.Add(new Vahed { ID = "1647", VahedName = "مترمکعب" });
+            Vaheds.Add(new Vahed { ID = "1689", VahedName = "ثوب" });
+            Vaheds.Add(new Vahed { ID = "1690", VahedName = "نیم دوجین" });
+            Vaheds.Add(new Vahed { ID = "1635", VahedName = "قرقره" });
+            Vaheds.Add(new Vahed { ID = "1638", VahedName = "بطری" });
+            Vaheds.Add(new Vahed { ID = "161", VahedName = "برگ" });
+            Vaheds.Add(new Vahed { ID = "1625", VahedName = "سطل" });
+            Vaheds.Add(new Vahed { ID = "162", VahedName = "تیوب" });
+            Vaheds.Add(new Vahed { ID = "165", VahedName = "متر" });
+            Vaheds.Add(new Vahed { ID = "1610", VahedName = "کلاف" });
+            Vaheds.Add(new Vahed { ID = "1615", VahedName = "کیسه" });
+            Vaheds.Add(new Vahed { ID = "1680", VahedName = "طغرا" });
+            Vaheds.Add(new Vahed { ID = "1639", VahedName = "بشکه" });
+            Vaheds.Add(new Vahed { ID = "1614", VahedName = "گالن" });
+            Vaheds.Add(new Vahed { ID = "1687", VahedName = "فاقد بسته بندی" });
+            Vaheds.Add(new Vahed { ID = "1693", VahedName = "کارتن (master case)" });
+            Vaheds.Add(new Vahed { ID = "166", VahedName = "صفحه" });
+            Vaheds.Add(new Vahed { ID = "1666", VahedName = "مخزن" });
+            Vaheds.Add(new Vahed { ID = "1626", VahedName = "تانکر" });
+            Vaheds.Add(new Vahed { ID = "1648", VahedName = "دبه" });
+            Vaheds.Add(new Vahed { ID = "1684", VahedName = "سبد" });
+            Vaheds.Add(new Vahed { ID = "169", VahedName = "تن" });
+            Vaheds.Add(new Vahed { ID = "1651", VahedName = "بانکه" });
+            Vaheds.Add(new Vahed { ID = "1633", VahedName = "سیلندر" });
+            Vaheds.Add(new Vahed { ID = "1679", VahedName = "فوت مربع" });
+            Vaheds.Add(new Vahed { ID = "168", VahedName = "حلب" });
+            Vaheds.Add(new Vahed { ID = "1665", VahedName = "شیت" });
+            Vaheds.Add(new Vahed { ID = "1659", VahedName = "چلیک" });
+            Vaheds.Add(new Vahed { ID = "1636", VahedName = "جام" });
+            Vaheds.Add(new Vahed { ID = "1622", VahedName = "گرم" });
+            Vaheds.Add(new Vahed { ID = "1616", VahedName = "نخ" });
+            Vaheds.Add(new Vahed { ID = "1652", VahedName = "شعله" });
+            Vaheds.Add(new Vahed { ID = "1678", VahedName = "قیراط" });
+            Vaheds.Add(new Vahed { ID = "16100", VahedName = "میلی لیتر" });
+            Vaheds.Add(new Vahed { ID = "16101", VahedName = "میلی متر" });
+            Vaheds.Add(new Vahed { ID = "16102", VahedName = "میلی گرم" });
+            Vaheds.Add(new Vahed { ID = "16103", VahedName = "ساعت" });
+            Vaheds.Add(new Vahed { ID = "16104", VahedName = "روز" });
+            Vaheds.Add(new Vahed { ID = "16105", VahedName = "تن کیلومتر" });
+            Vaheds.Add(new Vahed { ID = "1669", VahedName = "تن کیلووات ساعت" });
+            Vaheds.Add(new Vahed { ID = "1676", VahedName = "نفر" });
+            Vaheds.Add(new Vahed { ID = "16110", VahedName = "ثانیه" });
+            Vaheds.Add(new Vahed { ID = "16111", VahedName = "دقیقه" });
+            Vaheds.Add(new Vahed { ID = "16112", VahedName = "ماه" });
+            Vaheds.Add(new Vahed { ID = "16113", VahedName = "سال" });
+            Vaheds.Add(new Vahed { ID = "1632", VahedName = "فروند" });
+            Vaheds.Add(new Vahed { ID = "1653", VahedName = "واحد" });
+            Vaheds.Add(new Vahed { ID = "16108", VahedName = "لیوان" });
+            Vaheds.Add(new Vahed { ID = "16117", VahedName = "نوبت" });
+            Vaheds.Add(new Vahed { ID = "16118", VahedName = "مگاوات ساعت" });
+            Vaheds.Add(new Vahed { ID = "16119", VahedName = "گیگا بایت بر ثانیه" });
+            Vaheds.Add(new Vahed { ID = "1681", VahedName = "ویال" });
+            Vaheds.Add(new Vahed { ID = "1667", VahedName = "حلقه(دیسك)" });
+            Vaheds.Add(new Vahed { ID = "16120", VahedName = "نسخه(جلد)" });
+            Vaheds.Add(new Vahed { ID = "16121", VahedName = "نفر - ساعت" });
+            Vaheds.Add(new Vahed { ID = "16122", VahedName = "کیلومتر" });
+            foreach (var item in Vaheds)
             {
                 SQLiteCommand cmddefault1 = new SQLiteCommand(@" INSERT INTO Vahed (ID,VahedName)" +
                         @" VALUES (@ID,@VahedName) ", myConnection);
@@ -558,13 +558,13 @@ namespace SymeNia
             }
 
             //ایجاد لیست دسته کالا
-            List<KindKala> liblist1 = new List<KindKala>();
-            liblist1.Add(new KindKala { ID = "1", KindName = "کالای عمومی" });
-            liblist1.Add(new KindKala { ID = "2", KindName = "قرارداد پیمانکاری" });
-            liblist1.Add(new KindKala { ID = "3", KindName = "صورتحساب طلا،جواهر و پلاتین" });
-            liblist1.Add(new KindKala { ID = "4", KindName = "قبوض خدماتی" });
-            liblist1.Add(new KindKala { ID = "5", KindName = "بلیط هواپیما" });
-            foreach (var item in liblist1)
+            List<KindKala> KindKalas = new List<KindKala>();
+            KindKalas.Add(new KindKala { ID = "1", KindName = "کالای عمومی" });
+            KindKalas.Add(new KindKala { ID = "2", KindName = "قرارداد پیمانکاری" });
+            KindKalas.Add(new KindKala { ID = "3", KindName = "صورتحساب طلا،جواهر و پلاتین" });
+            KindKalas.Add(new KindKala { ID = "4", KindName = "قبوض خدماتی" });
+            KindKalas.Add(new KindKala { ID = "5", KindName = "بلیط هواپیما" });
+            foreach (var item in KindKalas)
             {
                 SQLiteCommand cmddefault1 = new SQLiteCommand(@" INSERT INTO KindKala (ID,KindName)" +
                         @" VALUES (@ID,@KindName) ", myConnection);
@@ -574,10 +574,10 @@ namespace SymeNia
             }
 
             //ایجاد لیست وضعیت
-            List<Status> liblist2 = new List<Status>();
-            liblist2.Add(new Status { ID = "1", StatusName = "فعال" });
-            liblist2.Add(new Status { ID = "0", StatusName = "غیرفعال" });
-            foreach (var item in liblist2)
+            List<Status> Statuss = new List<Status>();
+            Statuss.Add(new Status { ID = "1", StatusName = "فعال" });
+            Statuss.Add(new Status { ID = "0", StatusName = "غیرفعال" });
+            foreach (var item in Statuss)
             {
                 SQLiteCommand cmddefault1 = new SQLiteCommand(@" INSERT INTO Status (ID,StatusName)" +
                         @" VALUES (@ID,@StatusName) ", myConnection);
@@ -587,13 +587,13 @@ namespace SymeNia
             }
 
             //ایجاد لیست نوع مشتری
-            List<KindCustomer> liblist3 = new List<KindCustomer>();
-            liblist3.Add(new KindCustomer { ID = "1", KindName = "حقیقی" });
-            liblist3.Add(new KindCustomer { ID = "2", KindName = "حقوقی" });
-            liblist3.Add(new KindCustomer { ID = "3", KindName = "مشارکت مدنی" });
-            liblist3.Add(new KindCustomer { ID = "4", KindName = "اتباع غیر ایرانی" });
-            liblist3.Add(new KindCustomer { ID = "5", KindName = "مصرف کننده نهایی" });
-            foreach (var item in liblist3)
+            List<KindCustomer> KindCustomers = new List<KindCustomer>();
+            KindCustomers.Add(new KindCustomer { ID = "1", KindName = "حقیقی" });
+            KindCustomers.Add(new KindCustomer { ID = "2", KindName = "حقوقی" });
+            KindCustomers.Add(new KindCustomer { ID = "3", KindName = "مشارکت مدنی" });
+            KindCustomers.Add(new KindCustomer { ID = "4", KindName = "اتباع غیر ایرانی" });
+            KindCustomers.Add(new KindCustomer { ID = "5", KindName = "مصرف کننده نهایی" });
+            foreach (var item in KindCustomers)
             {
                 SQLiteCommand cmddefault1 = new SQLiteCommand(@" INSERT INTO KindCustomer (ID,KindName)" +
                         @" VALUES (@ID,@KindName) ", myConnection);
@@ -603,11 +603,11 @@ namespace SymeNia
             }
 
             //ایجاد لیست نوع فاکتور
-            List<KindInvoice> liblist4 = new List<KindInvoice>();
-            liblist4.Add(new KindInvoice { ID = "1", KindName = "نوع اول (با اطلاعات خریدار)" });
-            liblist4.Add(new KindInvoice { ID = "2", KindName = "نوع دوم (بدون اطلاعات خریدار)" });
-            liblist4.Add(new KindInvoice { ID = "3", KindName = "نوع سوم(رسید پرداخت)" });
-            foreach (var item in liblist4)
+            List<KindInvoice> KindInvoices = new List<KindInvoice>();
+            KindInvoices.Add(new KindInvoice { ID = "1", KindName = "نوع اول (با اطلاعات خریدار)" });
+            KindInvoices.Add(new KindInvoice { ID = "2", KindName = "نوع دوم (بدون اطلاعات خریدار)" });
+            KindInvoices.Add(new KindInvoice { ID = "3", KindName = "نوع سوم(رسید پرداخت)" });
+            foreach (var item in KindInvoices)
             {
                 SQLiteCommand cmddefault1 = new SQLiteCommand(@" INSERT INTO KindInvoice (ID,KindName)" +
                         @" VALUES (@ID,@KindName) ", myConnection);
@@ -617,17 +617,17 @@ namespace SymeNia
             }
 
             //ایجاد لیست الگوی فاکتور
-            List<OlgooInvoice> liblist5 = new List<OlgooInvoice>();
-            liblist5.Add(new OlgooInvoice { ID = "1", Code = "1", IDKind = "1", OlgooName = "فروش" });
-            liblist5.Add(new OlgooInvoice { ID = "2", Code = "2", IDKind = "1", OlgooName = "فروش ارزی" });
-            liblist5.Add(new OlgooInvoice { ID = "3", Code = "3", IDKind = "1", OlgooName = "صورتحساب طلا،جواهر و پلاتین" });
-            liblist5.Add(new OlgooInvoice { ID = "4", Code = "4", IDKind = "1", OlgooName = "قرارداد پیمانکاری" });
-            liblist5.Add(new OlgooInvoice { ID = "5", Code = "5", IDKind = "1", OlgooName = "قبوض خدماتی" });
-            liblist5.Add(new OlgooInvoice { ID = "6", Code = "6", IDKind = "1", OlgooName = "بلیط هواپیما" });
-            liblist5.Add(new OlgooInvoice { ID = "7", Code = "7", IDKind = "1", OlgooName = "صادرات" });
-            liblist5.Add(new OlgooInvoice { ID = "8", Code = "1", IDKind = "2", OlgooName = "فروش" });
-            liblist5.Add(new OlgooInvoice { ID = "9", Code = "3", IDKind = "2", OlgooName = "صورتحساب طلا،جواهر و پلاتین" });
-            foreach (var item in liblist5)
+            List<OlgooInvoice> OlgooInvoices = new List<OlgooInvoice>();
+            OlgooInvoices.Add(new OlgooInvoice { ID = "1", Code = "1", IDKind = "1", OlgooName = "فروش" });
+            OlgooInvoices.Add(new OlgooInvoice { ID = "2", Code = "2", IDKind = "1", OlgooName = "فروش ارزی" });
+            OlgooInvoices.Add(new OlgooInvoice { ID = "3", Code = "3", IDKind = "1", OlgooName = "صورتحساب طلا،جواهر و پلاتین" });
+            OlgooInvoices.Add(new OlgooInvoice { ID = "4", Code = "4", IDKind = "1", OlgooName = "قرارداد پیمانکاری" });
+            OlgooInvoices.Add(new OlgooInvoice { ID = "5", Code = "5", IDKind = "1", OlgooName = "قبوض خدماتی" });
+            OlgooInvoices.Add(new OlgooInvoice { ID = "6", Code = "6", IDKind = "1", OlgooName = "بلیط هواپیما" });
+            OlgooInvoices.Add(new OlgooInvoice { ID = "7", Code = "7", IDKind = "1", OlgooName = "صادرات" });
+            OlgooInvoices.Add(new OlgooInvoice { ID = "8", Code = "1", IDKind = "2", OlgooName = "فروش" });
+            OlgooInvoices.Add(new OlgooInvoice { ID = "9", Code = "3", IDKind = "2", OlgooName = "صورتحساب طلا،جواهر و پلاتین" });
+            foreach (var item in OlgooInvoices)
             {
                 SQLiteCommand cmddefault1 = new SQLiteCommand(@" INSERT INTO OlgooInvoice (ID,OlgooName,IDKind,Code)" +
                         @" VALUES (@ID,@OlgooName,@IDKind,@Code) ", myConnection);
@@ -639,12 +639,12 @@ namespace SymeNia
             }
 
             //ایجاد لیست الگوی مرجوعی
-            List<MozooInvoice> liblist6 = new List<MozooInvoice>();
-            liblist6.Add(new MozooInvoice { ID = "1", MozooName = "اصلی (فروش)" });
-            liblist6.Add(new MozooInvoice { ID = "2", MozooName = "اصلاحی" });
-            liblist6.Add(new MozooInvoice { ID = "3", MozooName = "ابطالی" });
-            liblist6.Add(new MozooInvoice { ID = "4", MozooName = "برگشت از فروش" });
-            foreach (var item in liblist6)
+            List<MozooInvoice> MozooInvoices = new List<MozooInvoice>();
+            MozooInvoices.Add(new MozooInvoice { ID = "1", MozooName = "اصلی (فروش)" });
+            MozooInvoices.Add(new MozooInvoice { ID = "2", MozooName = "اصلاحی" });
+            MozooInvoices.Add(new MozooInvoice { ID = "3", MozooName = "ابطالی" });
+            MozooInvoices.Add(new MozooInvoice { ID = "4", MozooName = "برگشت از فروش" });
+            foreach (var item in MozooInvoices)
             {
                 SQLiteCommand cmddefault1 = new SQLiteCommand(@" INSERT INTO MozooInvoice (ID,MozooName)" +
                         @" VALUES (@ID,@MozooName) ", myConnection);
@@ -654,11 +654,11 @@ namespace SymeNia
             }
 
            //ایجاد لیست الگوی تسویه
-            List<TasvieInvoice> liblist7 = new List<TasvieInvoice>();
-            liblist7.Add(new TasvieInvoice { ID = "1", TasvieName = "نقد" });
-            liblist7.Add(new TasvieInvoice { ID = "2", TasvieName = "نسیه" });
-            liblist7.Add(new TasvieInvoice { ID = "3", TasvieName = "نقد/نسیه" });
-            foreach (var item in liblist7)
+            List<TasvieInvoice> TasvieInvoices = new List<TasvieInvoice>();
+            TasvieInvoices.Add(new TasvieInvoice { ID = "1", TasvieName = "نقد" });
+            TasvieInvoices.Add(new TasvieInvoice { ID = "2", TasvieName = "نسیه" });
+            TasvieInvoices.Add(new TasvieInvoice { ID = "3", TasvieName = "نقد/نسیه" });
+            foreach (var item in TasvieInvoices)
             {
                 SQLiteCommand cmddefault1 = new SQLiteCommand(@" INSERT INTO KindTasvieInvoice (ID,KindTasvieName)" +
                         @" VALUES (@ID,@KindTasvieName) ", myConnection);
@@ -668,10 +668,10 @@ namespace SymeNia
             }
 
             //ایجاد لیست الگوی نوع پرواز
-            List<KindParvaz> liblist8 = new List<KindParvaz>();
-            liblist8.Add(new KindParvaz { ID = "1", ParvazName = "پرواز داخلی" });
-            liblist8.Add(new KindParvaz { ID = "2", ParvazName = "پرواز خارجی" });
-            foreach (var item in liblist8)
+            List<KindParvaz> KindParvazs = new List<KindParvaz>();
+            KindParvazs.Add(new KindParvaz { ID = "1", ParvazName = "پرواز داخلی" });
+            KindParvazs.Add(new KindParvaz { ID = "2", ParvazName = "پرواز خارجی" });
+            foreach (var item in KindParvazs)
             {
                 SQLiteCommand cmddefault1 = new SQLiteCommand(@" INSERT INTO KindParvazInvoice (ID,ParvazName)" +
                         @" VALUES (@ID,@ParvazName) ", myConnection);
@@ -681,16 +681,16 @@ namespace SymeNia
             }
 
             //ایجاد لیست نوع پرداخت
-            List<KindPardakht> liblist9 = new List<KindPardakht>();
-            liblist9.Add(new KindPardakht { ID = "1", KindName = "چک" });
-            liblist9.Add(new KindPardakht { ID = "2", KindName = "تهاتر" });
-            liblist9.Add(new KindPardakht { ID = "3", KindName = "وجه نقد" });
-            liblist9.Add(new KindPardakht { ID = "4", KindName = "pos" });
-            liblist9.Add(new KindPardakht { ID = "5", KindName = "درگاه پرداخت اینترنتی" });
-            liblist9.Add(new KindPardakht { ID = "6", KindName = "کارت به کارت" });
-            liblist9.Add(new KindPardakht { ID = "7", KindName = "انتقال به حساب" });
-            liblist9.Add(new KindPardakht { ID = "8", KindName = "سایر" });
-            foreach (var item in liblist9)
+            List<KindPardakht> KindPardakhts = new List<KindPardakht>();
+            KindPardakhts.Add(new KindPardakht { ID = "1", KindName = "چک" });
+            KindPardakhts.Add(new KindPardakht { ID = "2", KindName = "تهاتر" });
+            KindPardakhts.Add(new KindPardakht { ID = "3", KindName = "وجه نقد" });
+            KindPardakhts.Add(new KindPardakht { ID = "4", KindName = "pos" });
+            KindPardakhts.Add(new KindPardakht { ID = "5", KindName = "درگاه پرداخت اینترنتی" });
+            KindPardakhts.Add(new KindPardakht { ID = "6", KindName = "کارت به کارت" });
+            KindPardakhts.Add(new KindPardakht { ID = "7", KindName = "انتقال به حساب" });
+            KindPardakhts.Add(new KindPardakht { ID = "8", KindName = "سایر" });
+            foreach (var item in KindPardakhts)
             {
                 SQLiteCommand cmddefault1 = new SQLiteCommand(@" INSERT INTO KindPardakht (ID,KindName)" +
                         @" VALUES (@ID,@KindName) ", myConnection);
@@ -700,12 +700,12 @@ namespace SymeNia
             }
 
             //ایجاد لیست وضعیت فاکتور
-            List<StatusInvoice> liblist10 = new List<StatusInvoice>();
-            liblist10.Add(new StatusInvoice { ID = "0", StatusName = "نامشخص" });
-            liblist10.Add(new StatusInvoice { ID = "1", StatusName = "رد شده" });
-            liblist10.Add(new StatusInvoice { ID = "2", StatusName = "تایید شده" });
-            liblist10.Add(new StatusInvoice { ID = "3", StatusName = "ارسال نشده" });
-            foreach (var item in liblist10)
+            List<StatusInvoice> StatusInvoices = new List<StatusInvoice>();
+            StatusInvoices.Add(new StatusInvoice { ID = "0", StatusName = "نامشخص" });
+            StatusInvoices.Add(new StatusInvoice { ID = "1", StatusName = "رد شده" });
+            StatusInvoices.Add(new StatusInvoice { ID = "2", StatusName = "تایید شده" });
+            StatusInvoices.Add(new StatusInvoice { ID = "3", StatusName = "ارسال نشده" });
+            foreach (var item in StatusInvoices)
             {
                 SQLiteCommand cmddefault1 = new SQLiteCommand(@" INSERT INTO StatusInvoice (ID,StatusName)" +
                         @" VALUES (@ID,@StatusName) ", myConnection);
@@ -715,11 +715,11 @@ namespace SymeNia
             }
 
             //مقدار دهی اولیه به جدول تنظیمات برنامه
-            List<Setting> liblist11 = new List<Setting>();
-            liblist11.Add(new Setting { ID = 1, Key = "invoice_radif_start", VAlue = "1" });
-            liblist11.Add(new Setting { ID = 2, Key = "invoice_Kind", VAlue = "1" });
-            liblist11.Add(new Setting { ID = 3, Key = "invoice_Olgoo", VAlue = "1" });
-            foreach (var item in liblist11)
+            List<Setting> settings = new List<Setting>();
+            settings.Add(new Setting { ID = 1, Key = "invoice_radif_start", VAlue = "1" });
+            settings.Add(new Setting { ID = 2, Key = "invoice_Kind", VAlue = "1" });
+            settings.Add(new Setting { ID = 3, Key = "invoice_Olgoo", VAlue = "1" });
+            foreach (var item in settings)
             {
                 SQLiteCommand cmddefault1 = new SQLiteCommand(@" INSERT INTO Setting (ID,Key,Value)" +
                         @" VALUES (@ID,@Key,@Value) ", myConnection);

@@ -1264,8 +1264,8 @@ namespace SymeNia
 
 
 
-            List<Setting> IPs = new List<Setting>();
-            IPs.Add(new Setting()
+            List<Setting> settings = new List<Setting>();
+            settings.Add(new Setting()
             {
                 ID = 1,
                 Key = "invoice_radif_start",
@@ -1273,14 +1273,14 @@ namespace SymeNia
 
             });
 
-            IPs.Add(new Setting()
+            settings.Add(new Setting()
             {
                 ID = 2,
                 Key = "invoice_Kind",
                 VAlue = "1"
 
             });
-            IPs.Add(new Setting()
+            settings.Add(new Setting()
             {
                 ID = 3,
                 Key = "invoice_Olgoo",
@@ -1291,7 +1291,7 @@ namespace SymeNia
 
 
 
-            foreach (var item in IPs)
+            foreach (var item in settings)
             {
                 SQLiteCommand command1 = new SQLiteCommand(" INSERT INTO Setting (ID,Key,Value) VALUES (@ID,@Key,@Value) ", myConnection);
 

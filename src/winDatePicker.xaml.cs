@@ -22,10 +22,10 @@ namespace SymeNia
             InitializeComponent();
             fromwindow = win;
             fromtextbox = textbox;
-            DateTime hhnow = DateTime.Now;
+            DateTime now = DateTime.Now;
             if (date.Year < 1000)
             {
-                date = hhnow;
+                date = now;
             }
             var p = new PersianCalendar();
             int year = p.GetYear(date);

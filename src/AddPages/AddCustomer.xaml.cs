@@ -112,9 +112,9 @@ namespace SymeNia.AddPages
                         }
                     }
 
-                    MainWindow NewMainWindow = (MainWindow)Application.Current.MainWindow;
-                    NewMainWindow.frmMain.NavigationService.Navigate(null);
-                    NewMainWindow.frmMain.NavigationService.Navigate(new MainPages.usercontrolCustomer());
+                    MainWindow mainWindow = (MainWindow)Application.Current.MainWindow;
+                    mainWindow.frmMain.NavigationService.Navigate(null);
+                    mainWindow.frmMain.NavigationService.Navigate(new MainPages.usercontrolCustomer());
                     this.Close();
 
                 }

@@ -62,8 +62,8 @@ namespace SymeNia.AddPages
             {
                 foreach (var item in e.NewItems)
                 {
-                    if (item is InvoicePayViewModel customer)
-                        customer.Radif = ++_radifpay;
+                    if (item is InvoicePayViewModel pay)
+                        pay.Radif = ++_radifpay;
                 }
             }
 
@@ -97,8 +97,8 @@ namespace SymeNia.AddPages
             {
                 foreach (var item in e.NewItems)
                 {
-                    if (item is InvoiceDetailViewModel customer)
-                        customer.Radif = ++_radif;
+                    if (item is InvoiceDetailViewModel detail)
+                        detail.Radif = ++_radif;
                 }
             }
 
@@ -588,8 +588,8 @@ namespace SymeNia.AddPages
         }
         private void txtDate_GotFocus(object sender, RoutedEventArgs e)
         {
-            var dt2 = Utilities.ConvertToMiladiWithTimeText(txtDate.Text);
-            var itemDate = new winDatePicker(Name, "txtDate", dt2);
+            var date = Utilities.ConvertToMiladiWithTimeText(txtDate.Text);
+            var itemDate = new winDatePicker(Name, "txtDate", date);
             itemDate.Owner = this;
             itemDate.ShowDialog();
         }
@@ -599,8 +599,8 @@ namespace SymeNia.AddPages
         }
         private void txtKootazhDate_GotFocus(object sender, RoutedEventArgs e)
         {
-            var dt2 = Utilities.ConvertToMiladiWithTimeText(txtKootazhDate.Text);
-            var itemDate = new winDatePicker(Name, "txtKootazhDate", dt2);
+            var date = Utilities.ConvertToMiladiWithTimeText(txtKootazhDate.Text);
+            var itemDate = new winDatePicker(Name, "txtKootazhDate", date);
             itemDate.Owner = this;
             itemDate.ShowDialog();
         }
@@ -727,16 +727,16 @@ namespace SymeNia.AddPages
         public void btnSend_Click(object sender, RoutedEventArgs e)
         {
             SaveInvoice = false;
-            var DialogResult = true;
+            var confirmed = true;
             if (!SendAllAuto)
             {
                 winMessageDialog wmd = new winMessageDialog(isConfirm: true, title: "هشدار",
                                         message: $"آیا از ارسال صورت حساب به سامانه مودیان اطمینان دارید؟",
                                         iconPath: "warning");
                 wmd.ShowDialog();
-                DialogResult = wmd.DialogResult == true;
+                confirmed = wmd.DialogResult == true;
             }
-            if (DialogResult == false)
+            if (confirmed == false)
                 return;
             if (!CheckInputs())
                 return;
@@ -781,16 +781,16 @@ namespace SymeNia.AddPages
         public void btnSave_Click(object sender, RoutedEventArgs e)
         {
             SaveInvoice = true;
-            var DialogResult = true;
+            var confirmed = true;
             if (!SendAllAuto)
             {
                 winMessageDialog wmd = new winMessageDialog(isConfirm: true, title: "هشدار",
                                         message: $"آیا از ذخیره صورت حساب در نرم افزار اطمینان دارید؟",
                                         iconPath: "warning");
                 wmd.ShowDialog();
-                DialogResult = (bool)wmd.DialogResult;
+                confirmed = (bool)wmd.DialogResult;
             }
-            if (DialogResult == false)
+            if (confirmed == false)
                 return;
             if (!CheckInputs())
                 return;
@@ -1165,7 +1165,7 @@ namespace SymeNia.AddPages
             {
                 foreach (var item in InvoiceBody)
                 {
-                    InvoiceBodyDto customerBodyDto = new InvoiceBodyDto
+                    InvoiceBodyDto bodyRowDto = new InvoiceBodyDto
                     {
                         Sstid = item.KalaIdTax,
                         Sstt = item.KalaName,
@@ -1188,7 +1188,7 @@ namespace SymeNia.AddPages
                         Bsrn = item.HagholAmalId,
                         Tsstam = (decimal)item.SumMablagh
                     };
-                    bodyDto.Add(customerBodyDto);
+                    bodyDto.Add(bodyRowDto);
                 }
             }
             catch (Exception ex)
@@ -1380,7 +1380,7 @@ namespace SymeNia.AddPages
             {
                 foreach (var item in InvoiceBody)
                 {
-                    InvoiceBodyDto customerBodyDto = new InvoiceBodyDto
+                    InvoiceBodyDto bodyRowDto = new InvoiceBodyDto
                     {
                         Sstid = item.KalaIdTax,
                         Sstt = item.KalaName,
@@ -1407,7 +1407,7 @@ namespace SymeNia.AddPages
                         Tsstam = (decimal)item.SumMablagh,
                         pspd = (decimal)item.DiffBuySellArz
                     };
-                    bodyDto.Add(customerBodyDto);
+                    bodyDto.Add(bodyRowDto);
                 }
             }
             catch (Exception ex)
@@ -1595,7 +1595,7 @@ namespace SymeNia.AddPages
             {
                 foreach (var item in InvoiceBody)
                 {
-                    InvoiceBodyDto customerBodyDto = new InvoiceBodyDto
+                    InvoiceBodyDto bodyRowDto = new InvoiceBodyDto
                     {
                         Sstid = item.KalaIdTax,
                         Sstt = item.KalaName,
@@ -1625,7 +1625,7 @@ namespace SymeNia.AddPages
                         Bsrn = item.HagholAmalId,
                         Tsstam = (decimal)item.SumMablagh
                     };
-                    bodyDto.Add(customerBodyDto);
+                    bodyDto.Add(bodyRowDto);
                 }
             }
             catch (Exception ex)
@@ -1814,7 +1814,7 @@ namespace SymeNia.AddPages
             {
                 foreach (var item in InvoiceBody)
                 {
-                    InvoiceBodyDto customerBodyDto = new InvoiceBodyDto
+                    InvoiceBodyDto bodyRowDto = new InvoiceBodyDto
                     {
                         Sstid = item.KalaIdTax,
                         Sstt = item.KalaName,
@@ -1840,7 +1840,7 @@ namespace SymeNia.AddPages
                         Bsrn = item.HagholAmalId,
                         Tsstam = (decimal)item.SumMablagh
                     };
-                    bodyDto.Add(customerBodyDto);
+                    bodyDto.Add(bodyRowDto);
                 }
             }
             catch (Exception ex)
@@ -1999,7 +1999,7 @@ namespace SymeNia.AddPages
             {
                 foreach (var item in InvoiceBody)
                 {
-                    InvoiceBodyDto customerBodyDto = new InvoiceBodyDto
+                    InvoiceBodyDto bodyRowDto = new InvoiceBodyDto
                     {
                         Sstid = item.KalaIdTax,
                         Sstt = item.KalaName,
@@ -2020,7 +2020,7 @@ namespace SymeNia.AddPages
                         Bsrn = item.HagholAmalId,
                         Tsstam = (decimal)item.SumMablagh
                     };
-                    bodyDto.Add(customerBodyDto);
+                    bodyDto.Add(bodyRowDto);
                 }
             }
             catch (Exception ex)
@@ -2176,7 +2176,7 @@ namespace SymeNia.AddPages
             {
                 foreach (var item in InvoiceBody)
                 {
-                    InvoiceBodyDto customerBodyDto = new InvoiceBodyDto
+                    InvoiceBodyDto bodyRowDto = new InvoiceBodyDto
                     {
                         Sstid = item.KalaIdTax,
                         Sstt = item.KalaName,
@@ -2189,7 +2189,7 @@ namespace SymeNia.AddPages
                         Bsrn = item.HagholAmalId,
                         Tsstam = (decimal)item.SumMablagh
                     };
-                    bodyDto.Add(customerBodyDto);
+                    bodyDto.Add(bodyRowDto);
                 }
             }
             catch (Exception ex)
@@ -2317,15 +2317,15 @@ namespace SymeNia.AddPages
                 InvoiceHeader.CodeParvaneGomroki = txtCodeParvaneGomroki.Text;
                 if (txtKootazhDate.Text != "")
                 {
-                    DateTime _cdcd_ = Utilities.ConvertToMiladiWithTimeText(txtKootazhDate.Text);
+                    DateTime kootazhDate = Utilities.ConvertToMiladiWithTimeText(txtKootazhDate.Text);
                     Double i_cdcd;
                     string iYear_cdcd;
-                    iYear_cdcd = _cdcd_.Year.ToString().Substring(0, 1);
+                    iYear_cdcd = kootazhDate.Year.ToString().Substring(0, 1);
                     if (iYear_cdcd == "1")
                     {
-                        _cdcd_ = Utilities.ConvertToMiladi(_cdcd_);
+                        kootazhDate = Utilities.ConvertToMiladi(kootazhDate);
                     }
-                    ad_cdcd = new DateTimeOffset(_cdcd_).ToUnixTimeSeconds();
+                    ad_cdcd = new DateTimeOffset(kootazhDate).ToUnixTimeSeconds();
                     i_cdcd = ad_cdcd / 86400;
                     ad_cdcd = (Int64)Math.Floor(i_cdcd);
                 }
@@ -2367,7 +2367,7 @@ namespace SymeNia.AddPages
             {
                 foreach (var item in InvoiceBody)
                 {
-                    InvoiceBodyDto customerBodyDto = new InvoiceBodyDto
+                    InvoiceBodyDto bodyRowDto = new InvoiceBodyDto
                     {
                         Sstid = item.KalaIdTax,
                         Sstt = item.KalaName,
@@ -2393,7 +2393,7 @@ namespace SymeNia.AddPages
                         Bsrn = item.HagholAmalId == "" ? null : item.HagholAmalId,
                         Tsstam = (decimal)item.SumMablagh
                     };
-                    bodyDto.Add(customerBodyDto);
+                    bodyDto.Add(bodyRowDto);
                 }
             }
             catch (Exception ex)
@@ -2521,7 +2521,7 @@ namespace SymeNia.AddPages
             {
                 foreach (var item in InvoiceBody)
                 {
-                    InvoiceBodyDto customerBodyDto = new InvoiceBodyDto
+                    InvoiceBodyDto bodyRowDto = new InvoiceBodyDto
                     {
                         Sstid = item.KalaIdTax,
                         Sstt = item.KalaName,
@@ -2542,7 +2542,7 @@ namespace SymeNia.AddPages
                         Bsrn = item.HagholAmalId,
                         Tsstam = (decimal)item.SumMablagh
                     };
-                    bodyDto.Add(customerBodyDto);
+                    bodyDto.Add(bodyRowDto);
                 }
             }
             catch (Exception ex)
@@ -2695,7 +2695,7 @@ namespace SymeNia.AddPages
             {
                 foreach (var item in InvoiceBody)
                 {
-                    InvoiceBodyDto customerBodyDto = new InvoiceBodyDto
+                    InvoiceBodyDto bodyRowDto = new InvoiceBodyDto
                     {
                         Sstid = item.KalaIdTax,
                         Sstt = item.KalaName,
@@ -2720,7 +2720,7 @@ namespace SymeNia.AddPages
                         Bsrn = item.HagholAmalId,
                         Tsstam = (decimal)item.SumMablagh
                     };
-                    bodyDto.Add(customerBodyDto);
+                    bodyDto.Add(bodyRowDto);
                 }
             }
             catch (Exception ex)
@@ -3051,8 +3051,8 @@ namespace SymeNia.AddPages
 
         private void btnMinimize_Click(object sender, RoutedEventArgs e)
         {
-            var sscleft = System.Windows.Application.Current.MainWindow.Left;
-            var sscheight = System.Windows.Application.Current.MainWindow.Top + System.Windows.Application.Current.MainWindow.ActualHeight;
+            var mainWindowLeft = System.Windows.Application.Current.MainWindow.Left;
+            var mainWindowBottom = System.Windows.Application.Current.MainWindow.Top + System.Windows.Application.Current.MainWindow.ActualHeight;
             if (minimized)
             {
                 icoMinimize.Kind = MahApps.Metro.IconPacks.PackIconMaterialKind.WindowMinimize;
@@ -3088,8 +3088,8 @@ namespace SymeNia.AddPages
                 }
                 else
                 {
-                    Left = sscleft;
-                    Top = sscheight - 50;
+                    Left = mainWindowLeft;
+                    Top = mainWindowBottom - 50;
                 }
                 Height = 50;
                 Width = 250;

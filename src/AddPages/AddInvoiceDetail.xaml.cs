@@ -407,8 +407,8 @@ namespace SymeNia.AddPages
         {
             using (UnitOfWork unitOfWork = new UnitOfWork(AppSetting.DbName))
             {
-                var a = unitOfWork.KalaRepository.GetAllActive();
-                itemscbxKala = new ObservableCollection<KalaModel>(a);
+                var activeKala = unitOfWork.KalaRepository.GetAllActive();
+                itemscbxKala = new ObservableCollection<KalaModel>(activeKala);
 
                 cbxKalaSelect.DisplayMemberPath = "KalaName";
                 cbxKalaSelect.SelectedValuePath = "Code";
@@ -481,8 +481,8 @@ namespace SymeNia.AddPages
                         SumMablagh = double.Parse(Utilities.ZeroIfEmpty(txtSumMablagh.Text))
                     };
 
-                    var w = Application.Current.Windows.OfType<AddInvoice>().FirstOrDefault();
-                    var detailItems = w?.InvoiceBody;
+                    var invoiceWindow = Application.Current.Windows.OfType<AddInvoice>().FirstOrDefault();
+                    var detailItems = invoiceWindow?.InvoiceBody;
 
                     if (IDDetail == 0)
                     {

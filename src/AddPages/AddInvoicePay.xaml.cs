@@ -146,8 +146,8 @@ namespace SymeNia.AddPages
                 };
 
 
-                var f = Application.Current.Windows.OfType<AddInvoice>().FirstOrDefault();
-                ObservableCollection<InvoicePayViewModel> invPay = f?.InvoicePay;
+                var invoiceWindow = Application.Current.Windows.OfType<AddInvoice>().FirstOrDefault();
+                ObservableCollection<InvoicePayViewModel> invPay = invoiceWindow?.InvoicePay;
 
                 if (invPay != null)
                 {

@@ -102,9 +102,9 @@ namespace SymeNia.AddPages
                         unitOfWork.KalaRepository.Save();
                     }
 
-                    MainWindow NewMainWindow = (MainWindow)Application.Current.MainWindow;
-                    NewMainWindow.frmMain.NavigationService.Navigate(null);
-                    NewMainWindow.frmMain.NavigationService.Navigate(new MainPages.usercontrolKala());
+                    MainWindow mainWindow = (MainWindow)Application.Current.MainWindow;
+                    mainWindow.frmMain.NavigationService.Navigate(null);
+                    mainWindow.frmMain.NavigationService.Navigate(new MainPages.usercontrolKala());
                     this.Close();
                 }
             }

@@ -77,11 +77,11 @@ namespace SymeNia.MainPages
             {
                 bool showStartEllipsis = true;
                 bool showEndEllipsis = true;
-                var middlePageCount = (int)(pageCount / 2);
+                var middlePage = (int)(pageCount / 2);
                 int startPage = 1;
                 int endPageStart = 5;
-                int startPageRangeMiddle = middlePageCount - 2;
-                int endPageRangeMiddle = middlePageCount + 2;
+                int startPageRangeMiddle = middlePage - 2;
+                int endPageRangeMiddle = middlePage + 2;
                 int startPageEnd = pageCount - 5;
                 int endPage = pageCount;
 

@@ -94,12 +94,12 @@ namespace SymeNia.MainPages
 
                 bool isLeftDots = true;
                 bool isRightDots = true;
-                int threePageCounter = pageCount / 2;
+                int middlePage = pageCount / 2;
 
                 int leftStart = 1;
                 int leftEnd = 5;
-                int middleStart = threePageCounter - 2;
-                int middleEnd = threePageCounter + 2;
+                int middleStart = middlePage - 2;
+                int middleEnd = middlePage + 2;
                 int rightStart = pageCount - 5;
                 int rightEnd = pageCount;
 

@@ -82,38 +82,38 @@ namespace SymeNia.MainPages
             }
             else
             {
-                bool vt = true;
-                bool vb = true;
-                int mpn = pageCount / 2;
-                int sfa = 1;
-                int sfe = 5;
-                int mfa = mpn - 2;
-                int mfe = mpn + 2;
-                int nfa = pageCount - 5;
-                int nfe = pageCount;
+                bool showStartDots = true;
+                bool showEndDots = true;
+                int middlePage = pageCount / 2;
+                int firstStart = 1;
+                int firstEnd = 5;
+                int middleStart = middlePage - 2;
+                int middleEnd = middlePage + 2;
+                int lastStart = pageCount - 5;
+                int lastEnd = pageCount;
 
-                if (currentPage > nfa - 4) { vb = false; }
+                if (currentPage > lastStart - 4) { showEndDots = false; }
 
-                if (currentPage < sfe + 4) { vt = false; }
+                if (currentPage < firstEnd + 4) { showStartDots = false; }
 
-                if (currentPage <= sfe + 3)
+                if (currentPage <= firstEnd + 3)
                 {
-                    mfa = sfe + 1;
-                    mfe = sfe + 5;
+                    middleStart = firstEnd + 1;
+                    middleEnd = firstEnd + 5;
                 }
-                if (currentPage >= nfa - 3)
+                if (currentPage >= lastStart - 3)
                 {
-                    mfa = nfa - 5;
-                    mfe = nfa - 1;
-                }
-
-                if (currentPage > sfe + 3 && currentPage < nfa - 3)
-                {
-                    mfa = currentPage - 2;
-                    mfe = currentPage + 2;
+                    middleStart = lastStart - 5;
+                    middleEnd = lastStart - 1;
                 }
 
-                for (int i = sfa; i <= sfe; i++)
+                if (currentPage > firstEnd + 3 && currentPage < lastStart - 3)
+                {
+                    middleStart = currentPage - 2;
+                    middleEnd = currentPage + 2;
+                }
+
+                for (int i = firstStart; i <= firstEnd; i++)
                 {
                     Button pageButton = new Button
                     {
@@ -124,7 +124,7 @@ namespace SymeNia.MainPages
                     pageButton.Click += PageButton_Click;
                     stkPagingButtons.Children.Add(pageButton);
                 }
-                if (vt)
+                if (showStartDots)
                 {
                     TextBlock textBlock = new TextBlock
                     {
@@ -137,7 +137,7 @@ namespace SymeNia.MainPages
                     stkPagingButtons.Children.Add(textBlock);
                 }
 
-                for (int i = mfa; i <= mfe; i++)
+                for (int i = middleStart; i <= middleEnd; i++)
                 {
                     Button pageButton = new Button
                     {
@@ -148,7 +148,7 @@ namespace SymeNia.MainPages
                     pageButton.Click += PageButton_Click;
                     stkPagingButtons.Children.Add(pageButton);
                 }
-                if (vb)
+                if (showEndDots)
                 {
                     TextBlock textBlock = new TextBlock
                     {
@@ -160,7 +160,7 @@ namespace SymeNia.MainPages
                       };
                     stkPagingButtons.Children.Add(textBlock);
                 }
-                for (int i = nfa; i <= nfe; i++)
+                for (int i = lastStart; i <= lastEnd; i++)
                 {
                     Button pageButton = new Button
                     {
@@ -306,7 +306,7 @@ namespace SymeNia.MainPages
                 {
                     if (AppSetting.RequestTheToken())
                     {
-                        await DoSomethingAsync(invoiceSelected.RefrenceId);
+                        await InquireStatusAsync(invoiceSelected.RefrenceId);
                     }
                 }
                 else
@@ -317,7 +317,7 @@ namespace SymeNia.MainPages
 
             }
         }
-        public async Task DoSomethingAsync(string refid)
+        public async Task InquireStatusAsync(string refid)
         {
             var result = (await GetInquiryResultAsync(refid)).Split(';');
             new SymeNia.MainPages.winMessageDialog(false, result[0], result[1], result[2]).ShowDialog();
@@ -449,7 +449,7 @@ namespace SymeNia.MainPages
         {
             try
             {
-                string exportFile = null;
+                string exportFolder = null;
                 OpenFileDialog openFileDialog = new OpenFileDialog();
                 openFileDialog.Title = "یک پوشه جهت ذخیره فایل اکسل را انتخاب نمایید";
                 openFileDialog.CheckFileExists = false;
@@ -458,7 +458,7 @@ namespace SymeNia.MainPages
                 bool? result = openFileDialog.ShowDialog();
                 if (result == true)
                 {
-                    exportFile = Path.GetDirectoryName(openFileDialog.FileName);
+                    exportFolder = Path.GetDirectoryName(openFileDialog.FileName);
                     using (ExcelPackage p = new ExcelPackage())
                     {
                         ExcelWorksheet ws = p.Workbook.Worksheets.Add("صورتحسابهای نرم افزار SYMENIA");
@@ -478,18 +478,18 @@ namespace SymeNia.MainPages
                         }
                         //Body of table  
                         int row = 2;
-                        int array;
+                        int column;
                         foreach (var item in listRow)
                         {
-                            array = 0;
+                            column = 0;
                             for (int indexArray = 0; indexArray < item.GetType().GetProperties().Length; indexArray++)
                             {
-                                ws.Cells[row, array + 1].Value = item.GetType().GetProperties()[indexArray].GetValue(item);
-                                array += 1;
+                                ws.Cells[row, column + 1].Value = item.GetType().GetProperties()[indexArray].GetValue(item);
+                                column += 1;
                             }
                             row += 1;
                         }
-                        p.SaveAs(new FileInfo(System.IO.Path.Combine(exportFile, @"صورتحسابهای نرم افزار SYMENIA.xlsx")));
+                        p.SaveAs(new FileInfo(System.IO.Path.Combine(exportFolder, @"صورتحسابهای نرم افزار SYMENIA.xlsx")));
                     }
                     new SymeNia.MainPages.winMessageDialog(false, "عملیات موفق",
                 "فایل اکسل با موفقیت در مسیر انتخابی ایجاد شد", "success").ShowDialog();

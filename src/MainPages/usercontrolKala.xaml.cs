@@ -85,38 +85,38 @@ namespace SymeNia.MainPages
             bool showLeftDots = true;
             bool showRightDots = true;
 
-            int start = pageCount / 2,
-            leftOne = 1,
-            leftJust = 5,
-            leftMidStart = start - 2,
-            leftMidEnd = start + 2,
-            rightJust = pageCount - 5,
-            rightOne = pageCount;
+            int middlePage = pageCount / 2,
+            leftStart = 1,
+            leftEnd = 5,
+            middleStart = middlePage - 2,
+            middleEnd = middlePage + 2,
+            rightStart = pageCount - 5,
+            rightEnd = pageCount;
 
-            if (currentPage > rightJust - 4)
+            if (currentPage > rightStart - 4)
             {
                 showRightDots = false;
             }
-            if (currentPage < leftJust + 4)
+            if (currentPage < leftEnd + 4)
             {
                 showLeftDots = false;
             }
-            if (currentPage <= leftJust + 3)
+            if (currentPage <= leftEnd + 3)
             {
-                leftMidStart = leftJust + 1;
-                leftMidEnd = leftJust + 5;
+                middleStart = leftEnd + 1;
+                middleEnd = leftEnd + 5;
             }
-            if (currentPage >= rightJust - 3)
+            if (currentPage >= rightStart - 3)
             {
-                leftMidStart = rightJust - 5;
-                leftMidEnd = rightJust - 1;
+                middleStart = rightStart - 5;
+                middleEnd = rightStart - 1;
             }
-            if (currentPage > leftJust + 3 && currentPage < rightJust - 3)
+            if (currentPage > leftEnd + 3 && currentPage < rightStart - 3)
             {
-                leftMidStart = currentPage - 2;
-                leftMidEnd = currentPage + 2;
+                middleStart = currentPage - 2;
+                middleEnd = currentPage + 2;
             }
-            for (int i = leftOne; i <= leftJust; i++)
+            for (int i = leftStart; i <= leftEnd; i++)
             {
                 var btn = new Button();
                 btn.Content = i.ToString();
@@ -136,7 +136,7 @@ namespace SymeNia.MainPages
                 stkPagingButtons.Children.Add(txtblock);
 
             }
-            for (int i = leftMidStart; i <= leftMidEnd; i++)
+            for (int i = middleStart; i <= middleEnd; i++)
             {
                 var btn = new Button();
                 btn.Content = i.ToString();
@@ -156,7 +156,7 @@ namespace SymeNia.MainPages
                 stkPagingButtons.Children.Add(txtblock);
 
             }
-            for (int i = rightJust; i <= rightOne; i++)
+            for (int i = rightStart; i <= rightEnd; i++)
             {
                 var btn = new Button();
                 btn.Content = i.ToString();

@@ -25,16 +25,16 @@ namespace SymeNia.MainPages
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
             var networkCredential = new NetworkCredential(string.Empty, txtPass.SecurePassword);
-            string oldPw = networkCredential.Password;
+            string newPw = networkCredential.Password;
             var networkCredential2 = new NetworkCredential(string.Empty, txtRepeatPass.SecurePassword);
             string confirmPw = networkCredential2.Password;
 
-            if (oldPw == confirmPw)
+            if (newPw == confirmPw)
             {
                 using (var unitOfWork = new UnitOfWork("Maindb"))
                 {
                     var user = unitOfWork.UserRepository.GetById(1);
-                    user.Password = Utilities.HashPassword(oldPw);
+                    user.Password = Utilities.HashPassword(newPw);
                     unitOfWork.UserRepository.Update(user);
                     unitOfWork.UserRepository.Save();
                     new winMessageDialog(false, "عملیات موفق", "رمز عبور با موفقیت تغییر کرد", "success").ShowDialog();

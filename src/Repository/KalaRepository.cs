@@ -107,9 +107,9 @@ namespace SymeNia.Repository
         {
             try
             {
-                var user = GetById(id);
-                if (user == null) return false;
-                return Delete(user);
+                var kala = GetById(id);
+                if (kala == null) return false;
+                return Delete(kala);
             }
             catch (Exception)
             {

@@ -14,11 +14,11 @@ namespace SymeNia.Repository
             _db = Db;
         }
 
-        public bool Delete(SettingModel app)
+        public bool Delete(SettingModel setting)
         {
             try
             {
-                _db.Entry(app).State = System.Data.Entity.EntityState.Deleted;
+                _db.Entry(setting).State = System.Data.Entity.EntityState.Deleted;
                 return true;
             }
             catch (Exception)
@@ -31,8 +31,8 @@ namespace SymeNia.Repository
         {
             try
             {
-                var user = GetById(id);
-                Delete(user);
+                var setting = GetById(id);
+                Delete(setting);
                 return true;
             }
             catch (Exception)
@@ -61,11 +61,11 @@ namespace SymeNia.Repository
             return _db.Setting.Where(a => a.Key == key).FirstOrDefault();
         }
 
-        public bool Insert(SettingModel app)
+        public bool Insert(SettingModel setting)
         {
             try
             {
-                _db.Setting.Add(app);
+                _db.Setting.Add(setting);
                 return true;
             }
             catch (Exception)
@@ -79,20 +79,20 @@ namespace SymeNia.Repository
             _db.SaveChanges();
         }
 
-        public bool Update(SettingModel app)
+        public bool Update(SettingModel setting)
         {
             try
             {
                 var local = _db.Set<SettingModel>()
                     .Local
-                    .FirstOrDefault(c => c.ID == app.ID);
+                    .FirstOrDefault(c => c.ID == setting.ID);
 
                 if (local != null)
                 {
                     _db.Entry(local).State = System.Data.Entity.EntityState.Detached;
                 }
 
-                _db.Entry(app).State = System.Data.Entity.EntityState.Modified;
+                _db.Entry(setting).State = System.Data.Entity.EntityState.Modified;
                 return true;
             }
             catch (Exception)

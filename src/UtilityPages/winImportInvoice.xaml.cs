@@ -708,8 +708,8 @@ namespace SymeNia.UtilityPages
                 var kind = row[cbxKindPay.SelectedIndex - 1];
                 var kindValue = kind != null ? kind.ToString() : "0";
                 formInvoicePay.cbxKindChangeValu(long.Parse(kindValue));
-                var GetValueSumPay = row[cbxSumPay.SelectedIndex - 1];
-                formInvoicePay.txtSumPay.Text = GetValueSumPay != null ? double.Parse(GetValueSumPay.ToString()).ToString() : "0";
+                var sumPayValue = row[cbxSumPay.SelectedIndex - 1];
+                formInvoicePay.txtSumPay.Text = sumPayValue != null ? double.Parse(sumPayValue.ToString()).ToString() : "0";
                 formInvoicePay.txtDatePay.Text = "";
                 formInvoicePay.txtNumKart.Text = "";
                 formInvoicePay.txtNumPeygiri.Text = "";
@@ -934,7 +934,7 @@ namespace SymeNia.UtilityPages
                 }
 
                 var idPardakhtField = lstKindPardakhtCode.Select(x => x.ID.ToString());
-                var comparisonProvince = dataSource.Select(d =>
+                var fileKindPayCodes = dataSource.Select(d =>
                 {
                     var value = d[cbxKindPay.SelectedIndex - 1];
                     return value?.ToString();
@@ -942,7 +942,7 @@ namespace SymeNia.UtilityPages
                 .Where(d => !string.IsNullOrEmpty(d));
 
 
-                if (!comparisonProvince.All(x => idPardakhtField.Contains(x)))
+                if (!fileKindPayCodes.All(x => idPardakhtField.Contains(x)))
                 {
                     new winMessageDialog(false, "خطا", "در ستون کد روش پرداخت کدی یافت شد که در نرم افزار وجود ندارد" + Environment.NewLine +
                                             "1 : چک " + Environment.NewLine +
@@ -1149,9 +1149,9 @@ namespace SymeNia.UtilityPages
                 {
                     kala = u.KalaRepository.GetAll().ToList();
                 }
-                var customerCodeField = kala.Select(x => x.Code.ToString()); // KalaCodeField
+                var kalaCodeField = kala.Select(x => x.Code.ToString()); // KalaCodeField
                 var notFoundData = dataSource.Select(d => d[cbxCodeKala.SelectedIndex - 1].ToString())// Codekala
-                                 .Where(x => !customerCodeField.Contains(x));
+                                 .Where(x => !kalaCodeField.Contains(x));
                 if (notFoundData.Any())
                 {
                     new winMessageDialog(false, "خطا", "در ستون کد حسابداری کالا/خدمت کدی یافت شد که در نرم افزار وجود ندارد" + Environment.NewLine +
@@ -1197,8 +1197,8 @@ namespace SymeNia.UtilityPages
                 {
                     kind = u.KindParvazInvoiceRepository.GetAll().ToList();
                 }
-                var customerCodeField = kind.Select(x => x.ID.ToString());
-                if (!dataSource.Select(d => d[cbxKindParvazInvoice.SelectedIndex - 1].ToString()).All(x => customerCodeField.Contains(x)))
+                var kindParvazIdField = kind.Select(x => x.ID.ToString());
+                if (!dataSource.Select(d => d[cbxKindParvazInvoice.SelectedIndex - 1].ToString()).All(x => kindParvazIdField.Contains(x)))
                 {
                     new winMessageDialog(false, "خطا", "در ستون کد نوع پرواز کدی یافت شد که در نرم افزار وجود ندارد" + Environment.NewLine +
                         "کد 1 : پرواز داخلی" + Environment.NewLine +

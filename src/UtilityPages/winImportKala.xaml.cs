@@ -141,11 +141,11 @@ namespace SymeNia.UtilityPages
                 txtButtonSave.Text = "انتقال اطلاعات به کالا";
                 lblPleaseWait.Visibility = Visibility.Hidden;
                 new winMessageDialog(false, "عملیات موفق", "انتقال اطلاعات کالا با موفقیت انجام پذیرفت", "success").ShowDialog();
-                var mainWindow = System.Windows.Application.Current.MainWindow;
-                if (mainWindow is MainWindow mainWindow1)
+                var window = System.Windows.Application.Current.MainWindow;
+                if (window is MainWindow mainWindow)
                 {
-                    mainWindow1.frmMain.NavigationService.Navigate(null);
-                    mainWindow1.frmMain.NavigationService.Navigate(new MainPages.usercontrolKala());
+                    mainWindow.frmMain.NavigationService.Navigate(null);
+                    mainWindow.frmMain.NavigationService.Navigate(new MainPages.usercontrolKala());
                 }
                 Close();
             }
@@ -180,10 +180,10 @@ namespace SymeNia.UtilityPages
                 }
                 if (cbxCode.SelectedIndex != 0)
                 {
-                    int temp = cbxCode.SelectedIndex - 1;
-                    foreach (var row0 in dataSource)
+                    int columnIndex = cbxCode.SelectedIndex - 1;
+                    foreach (var dataRow in dataSource)
                     {
-                        if (Utilities.IsNumeric(row0[temp]) == false)
+                        if (Utilities.IsNumeric(dataRow[columnIndex]) == false)
                         {
                             new winMessageDialog(false, "خطا", "در ستون کد در سیستم حسابداری فایل اکسل مقدار غیر عددی وجود دارد" + Environment.NewLine + $"شماره ردیف : {row}" + Environment.NewLine + "لطفا خطا را از فایل اکسل برطرف نمایید و مجددا آن را انتخاب نمایید", "error").ShowDialog();
                             return false;
@@ -227,10 +227,10 @@ namespace SymeNia.UtilityPages
                 // نوع کالا
                 if (cbxKind.SelectedIndex != 0)
                 {
-                    int temp = cbxKind.SelectedIndex - 1;
-                    foreach (var row0 in dataSource)
+                    int columnIndex = cbxKind.SelectedIndex - 1;
+                    foreach (var dataRow in dataSource)
                     {
-                        if (Utilities.IsNumeric(row0[temp]) == false)
+                        if (Utilities.IsNumeric(dataRow[columnIndex]) == false)
                         {
                             new winMessageDialog(false, "خطا", "در ستون کد نوع فایل اکسل مقدار غیر عددی وجود دارد" + Environment.NewLine + $"شماره ردیف : {row}" + Environment.NewLine + "لطفا خطا را از فایل اکسل برطرف نمایید و مجددا آن را انتخاب نمایید", "error").ShowDialog();
                             return false;
@@ -245,20 +245,20 @@ namespace SymeNia.UtilityPages
                         kindKalaData = context.KindKalaRepository.GetAll().ToList();
                     }
                     IEnumerable<string> kindKalaField = kindKalaData.Select(x => x.ID.ToString());
-                    IEnumerable<string> temp1 = dataSource.Select(d => d[cbxKind.SelectedIndex - 1].ToString()).Where(x => !kindKalaField.Contains(x));
-                    if (temp1.Any())
+                    IEnumerable<string> wrongKindCodes = dataSource.Select(d => d[cbxKind.SelectedIndex - 1].ToString()).Where(x => !kindKalaField.Contains(x));
+                    if (wrongKindCodes.Any())
                     {
-                        new winMessageDialog(false, "خطا", "در ستون کد نوع کدی یافت شد که در نرم افزار وجود ندارد" + Environment.NewLine + "کدهای اشتباه : " + string.Join(", ", temp1.Select(x => x.ToString()).Distinct()) + Environment.NewLine + "کدهای مجاز : " + string.Join(", ", kindKalaField.Select(x => x.ToString())) + Environment.NewLine + "لطفا خطا را از فایل اکسل برطرف نمایید و مجددا آن را انتخاب نمایید", "error").ShowDialog();
+                        new winMessageDialog(false, "خطا", "در ستون کد نوع کدی یافت شد که در نرم افزار وجود ندارد" + Environment.NewLine + "کدهای اشتباه : " + string.Join(", ", wrongKindCodes.Select(x => x.ToString()).Distinct()) + Environment.NewLine + "کدهای مجاز : " + string.Join(", ", kindKalaField.Select(x => x.ToString())) + Environment.NewLine + "لطفا خطا را از فایل اکسل برطرف نمایید و مجددا آن را انتخاب نمایید", "error").ShowDialog();
                         return false;
                     }
                 }
                 // واحد اندازه گیری
                 if (cbxVahed.SelectedIndex != 0)
                 {
-                    int temp = cbxVahed.SelectedIndex - 1;
-                    foreach (var row0 in dataSource)
+                    int columnIndex = cbxVahed.SelectedIndex - 1;
+                    foreach (var dataRow in dataSource)
                     {
-                        if (Utilities.IsNumeric(row0[temp]) == false)
+                        if (Utilities.IsNumeric(dataRow[columnIndex]) == false)
                         {
                             new winMessageDialog(false, "خطا", "در ستون کد واحد اندازه گیری فایل اکسل مقدار غیر عددی وجود دارد" + Environment.NewLine + $"شماره ردیف : {row}" + Environment.NewLine + "لطفا خطا را از فایل اکسل برطرف نمایید و مجددا آن را انتخاب نمایید", "error").ShowDialog();
                             return false;
@@ -273,10 +273,10 @@ namespace SymeNia.UtilityPages
                         vahedData = context.VahedRepository.GetAll().ToList();
                     }
                     IEnumerable<string> vahedCodeField = vahedData.Select(x => x.ID.ToString());
-                    IEnumerable<string> temp2 = dataSource.Select(d => d[cbxVahed.SelectedIndex - 1].ToString()).Where(x => !vahedCodeField.Contains(x));
-                    if (temp2.Any())
+                    IEnumerable<string> wrongVahedCodes = dataSource.Select(d => d[cbxVahed.SelectedIndex - 1].ToString()).Where(x => !vahedCodeField.Contains(x));
+                    if (wrongVahedCodes.Any())
                     {
-                        new winMessageDialog(false, "خطا", "در ستون کد واحد اندازه گیری کدی یافت شد که در نرم افزار وجود ندارد" + Environment.NewLine + "کدهای اشتباه : " + string.Join(", ", temp2.Select(x => x.ToString()).Distinct()) + Environment.NewLine + "کدهای مجاز : " + string.Join(", ", vahedCodeField.Select(x => x.ToString())) + Environment.NewLine + "لطفا خطا را از فایل اکسل برطرف نمایید و مجددا آن را انتخاب نمایید", "error").ShowDialog();
+                        new winMessageDialog(false, "خطا", "در ستون کد واحد اندازه گیری کدی یافت شد که در نرم افزار وجود ندارد" + Environment.NewLine + "کدهای اشتباه : " + string.Join(", ", wrongVahedCodes.Select(x => x.ToString()).Distinct()) + Environment.NewLine + "کدهای مجاز : " + string.Join(", ", vahedCodeField.Select(x => x.ToString())) + Environment.NewLine + "لطفا خطا را از فایل اکسل برطرف نمایید و مجددا آن را انتخاب نمایید", "error").ShowDialog();
                         return false;
                     }
 
@@ -289,10 +289,10 @@ namespace SymeNia.UtilityPages
                         new winMessageDialog(false, "خطا", "در ستون نرخ ارزش افزوده مقدار خالی وجود دارد" + Environment.NewLine + "لطفا خطا را از فایل اکسل برطرف نمایید و مجددا آن را انتخاب نمایید", "error").ShowDialog();
                         return false;
                     }
-                    int temp = cbxTax.SelectedIndex - 1;
-                    foreach (var row0 in dataSource)
+                    int columnIndex = cbxTax.SelectedIndex - 1;
+                    foreach (var dataRow in dataSource)
                     {
-                        if (Utilities.IsNumeric(row0[temp]) == false)
+                        if (Utilities.IsNumeric(dataRow[columnIndex]) == false)
                         {
                             new winMessageDialog(false, "خطا", "در ستون نرخ ارزش افزوده فایل اکسل مقدار غیر عددی وجود دارد" + Environment.NewLine + $"شماره ردیف : {row}" + Environment.NewLine + "لطفا خطا را از فایل اکسل برطرف نمایید و مجددا آن را انتخاب نمایید", "error").ShowDialog();
                             return false;
@@ -304,10 +304,10 @@ namespace SymeNia.UtilityPages
                 // نرخ سایر مالیات
                 if (cbxNerkhSaierMaliat.SelectedIndex != 0)
                 {
-                    int temp = cbxNerkhSaierMaliat.SelectedIndex - 1;
-                    foreach (var row0 in dataSource)
+                    int columnIndex = cbxNerkhSaierMaliat.SelectedIndex - 1;
+                    foreach (var dataRow in dataSource)
                     {
-                        if (Utilities.IsNumeric(row0[temp]) == false)
+                        if (Utilities.IsNumeric(dataRow[columnIndex]) == false)
                         {
                             new winMessageDialog(false, "خطا", "در ستون نرخ سایر مالیات فایل اکسل مقدار غیر عددی وجود دارد" + Environment.NewLine + "لطفا خطا را از فایل اکسل برطرف نمایید و مجددا آن را انتخاب نمایید", "error").ShowDialog();
                             return false;
@@ -317,10 +317,10 @@ namespace SymeNia.UtilityPages
                 // نرخ سایر وجوه قانونی
                 if (cbxNerkhSaierVojooh.SelectedIndex != 0)
                 {
-                    int temp = cbxNerkhSaierVojooh.SelectedIndex - 1;
-                    foreach (var row0 in dataSource)
+                    int columnIndex = cbxNerkhSaierVojooh.SelectedIndex - 1;
+                    foreach (var dataRow in dataSource)
                     {
-                        if (Utilities.IsNumeric(row0[temp]) == false)
+                        if (Utilities.IsNumeric(dataRow[columnIndex]) == false)
                         {
                             new winMessageDialog(false, "خطا", "در ستون نرخ سایر وجوه قانونی فایل اکسل مقدار غیر عددی وجود دارد" + Environment.NewLine + $"شماره ردیف : {row}" + Environment.NewLine + "لطفا خطا را از فایل اکسل برطرف نمایید و مجددا آن را انتخاب نمایید", "error").ShowDialog();
                             return false;

@@ -62,8 +62,8 @@ namespace SymeNia.UtilityPages
 
                 using (UnitOfWork uw = new UnitOfWork(Models.AppSetting.DbName))
                 {
-                    var inquiry = uw.InvoiceRepository.GetByDateIjad(dateForSearchInDatabase);
-                    if (inquiry != null)
+                    var invoicesOfDate = uw.InvoiceRepository.GetByDateIjad(dateForSearchInDatabase);
+                    if (invoicesOfDate != null)
                     {
                         //لغو آماده جهت بروز رسانی اطلاعات وضعیت صورتحساب ها
                         uw.InvoiceRepository.UpdateStatusToOk(dateForSearchInDatabase);
