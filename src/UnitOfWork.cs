@@ -49,8 +49,7 @@ namespace SymeNia
 
         public UnitOfWork(string dbName)
         {
-            DbContextEf dbContextEf = new DbContextEf(dbName);
-            _db = dbContextEf;
+            _db = new DbContextEf(dbName);
         }
 
         public KalaRepository KalaRepository

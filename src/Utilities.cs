@@ -130,9 +130,7 @@ namespace SymeNia
                 value = "";
             }
             decimal result;
-            var isNumeric = decimal.TryParse(value.ToString(), out result);
-
-            return isNumeric;
+            return decimal.TryParse(value.ToString(), out result);
         }
         public static bool IsDatePersia(object value)
         {

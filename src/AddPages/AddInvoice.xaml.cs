@@ -651,8 +651,7 @@ namespace SymeNia.AddPages
                     int YY = pc.GetYear(dt);
                     int MM = pc.GetMonth(dt);
                     int DD = pc.GetDayOfMonth(dt);
-                    string stdt = YY.ToString("0000") + "/" + MM.ToString("00") + "/" + DD.ToString("00") + " " + dt.Hour.ToString("00") + ":" + dt.Minute.ToString("00") + ":" + dt.Second.ToString("00");
-                    txtDate.Text = stdt;
+                    txtDate.Text = YY.ToString("0000") + "/" + MM.ToString("00") + "/" + DD.ToString("00") + " " + dt.Hour.ToString("00") + ":" + dt.Minute.ToString("00") + ":" + dt.Second.ToString("00");
                 }
 
             }
@@ -1238,11 +1237,9 @@ namespace SymeNia.AddPages
 
                     var clsPacketResponses = TaxApiService.Instance.TaxApis.SendInvoices(dto);
                     var _PacketResponse = clsPacketResponses.Body.Result.First();
-                    string _uId = _PacketResponse.Uid;
-                    string _refrenceId = _PacketResponse.ReferenceNumber;
 
-                    InvoiceHeader.RefrenceId = _refrenceId;
-                    InvoiceHeader.UId = _uId;
+                    InvoiceHeader.RefrenceId = _PacketResponse.ReferenceNumber;
+                    InvoiceHeader.UId = _PacketResponse.Uid;
                     if (SendAllAuto == false)
                         new winMessageDialog(isConfirm: false, title: "عملیات موفق", message: "صورت حساب با موفقیت در سامانه مودیان ثبت گردید" + Environment.NewLine + "لطفا کارپوشه خود را بررسی و از صحت اطلاعات اطمینان حاصل نمایید", iconPath: "success").ShowDialog();
                 }
@@ -1456,11 +1453,9 @@ namespace SymeNia.AddPages
                 {
                     var clsPacketResponses = TaxApiService.Instance.TaxApis.SendInvoices(dto);
                     var _PacketResponse = clsPacketResponses.Body.Result.First();
-                    string _uId = _PacketResponse.Uid;
-                    string _refrenceId = _PacketResponse.ReferenceNumber;
 
-                    InvoiceHeader.RefrenceId = _refrenceId;
-                    InvoiceHeader.UId = _uId;
+                    InvoiceHeader.RefrenceId = _PacketResponse.ReferenceNumber;
+                    InvoiceHeader.UId = _PacketResponse.Uid;
                     if (SendAllAuto == false)
                         new winMessageDialog(isConfirm: false, title: "عملیات موفق", message: "صورت حساب با موفقیت در سامانه مودیان ثبت گردید" + Environment.NewLine + "لطفا کارپوشه خود را بررسی و از صحت اطلاعات اطمینان حاصل نمایید", iconPath: "success").ShowDialog();
                 }
@@ -1675,11 +1670,9 @@ namespace SymeNia.AddPages
 
                     var clsPacketResponses = TaxApiService.Instance.TaxApis.SendInvoices(dto);
                     var _PacketResponse = clsPacketResponses.Body.Result.First();
-                    string _uId = _PacketResponse.Uid;
-                    string _refrenceId = _PacketResponse.ReferenceNumber;
 
-                    InvoiceHeader.RefrenceId = _refrenceId;
-                    InvoiceHeader.UId = _uId;
+                    InvoiceHeader.RefrenceId = _PacketResponse.ReferenceNumber;
+                    InvoiceHeader.UId = _PacketResponse.Uid;
                     if (SendAllAuto == false)
                         new winMessageDialog(isConfirm: false, title: "عملیات موفق", message: "صورت حساب با موفقیت در سامانه مودیان ثبت گردید" + Environment.NewLine + "لطفا کارپوشه خود را بررسی و از صحت اطلاعات اطمینان حاصل نمایید", iconPath: "success").ShowDialog();
                 }
@@ -1890,11 +1883,9 @@ namespace SymeNia.AddPages
 
                     var clsPacketResponses = TaxApiService.Instance.TaxApis.SendInvoices(dto);
                     var _PacketResponse = clsPacketResponses.Body.Result.First();
-                    string _uId = _PacketResponse.Uid;
-                    string _refrenceId = _PacketResponse.ReferenceNumber;
 
-                    InvoiceHeader.RefrenceId = _refrenceId;
-                    InvoiceHeader.UId = _uId;
+                    InvoiceHeader.RefrenceId = _PacketResponse.ReferenceNumber;
+                    InvoiceHeader.UId = _PacketResponse.Uid;
                     if (SendAllAuto == false)
                         new winMessageDialog(isConfirm: false, title: "عملیات موفق", message: "صورت حساب با موفقیت در سامانه مودیان ثبت گردید" + Environment.NewLine + "لطفا کارپوشه خود را بررسی و از صحت اطلاعات اطمینان حاصل نمایید", iconPath: "success").ShowDialog();
                 }
@@ -2070,11 +2061,9 @@ namespace SymeNia.AddPages
 
                     var clsPacketResponses = TaxApiService.Instance.TaxApis.SendInvoices(dto);
                     var _PacketResponse = clsPacketResponses.Body.Result.First();
-                    string _uId = _PacketResponse.Uid;
-                    string _refrenceId = _PacketResponse.ReferenceNumber;
 
-                    InvoiceHeader.RefrenceId = _refrenceId;
-                    InvoiceHeader.UId = _uId;
+                    InvoiceHeader.RefrenceId = _PacketResponse.ReferenceNumber;
+                    InvoiceHeader.UId = _PacketResponse.Uid;
                     if (SendAllAuto == false)
                         new winMessageDialog(isConfirm: false, title: "عملیات موفق", message: "صورت حساب با موفقیت در سامانه مودیان ثبت گردید" + Environment.NewLine + "لطفا کارپوشه خود را بررسی و از صحت اطلاعات اطمینان حاصل نمایید", iconPath: "success").ShowDialog();
                 }
@@ -2239,11 +2228,9 @@ namespace SymeNia.AddPages
 
                     var clsPacketResponses = TaxApiService.Instance.TaxApis.SendInvoices(dto);
                     var _PacketResponse = clsPacketResponses.Body.Result.First();
-                    string _uId = _PacketResponse.Uid;
-                    string _refrenceId = _PacketResponse.ReferenceNumber;
 
-                    InvoiceHeader.RefrenceId = _refrenceId;
-                    InvoiceHeader.UId = _uId;
+                    InvoiceHeader.RefrenceId = _PacketResponse.ReferenceNumber;
+                    InvoiceHeader.UId = _PacketResponse.Uid;
                     if (SendAllAuto == false)
                         new winMessageDialog(isConfirm: false, title: "عملیات موفق", message: "صورت حساب با موفقیت در سامانه مودیان ثبت گردید" + Environment.NewLine + "لطفا کارپوشه خود را بررسی و از صحت اطلاعات اطمینان حاصل نمایید", iconPath: "success").ShowDialog();
                 }
@@ -2420,11 +2407,9 @@ namespace SymeNia.AddPages
 
                     var clsPacketResponses = TaxApiService.Instance.TaxApis.SendInvoices(dto);
                     var _PacketResponse = clsPacketResponses.Body.Result.First();
-                    string _uId = _PacketResponse.Uid;
-                    string _refrenceId = _PacketResponse.ReferenceNumber;
 
-                    InvoiceHeader.RefrenceId = _refrenceId;
-                    InvoiceHeader.UId = _uId;
+                    InvoiceHeader.RefrenceId = _PacketResponse.ReferenceNumber;
+                    InvoiceHeader.UId = _PacketResponse.Uid;
                     if (SendAllAuto == false)
                         new winMessageDialog(isConfirm: false, title: "عملیات موفق", message: "صورت حساب با موفقیت در سامانه مودیان ثبت گردید" + Environment.NewLine + "لطفا کارپوشه خود را بررسی و از صحت اطلاعات اطمینان حاصل نمایید", iconPath: "success").ShowDialog();
                 }
@@ -2592,11 +2577,9 @@ namespace SymeNia.AddPages
 
                     var clsPacketResponses = TaxApiService.Instance.TaxApis.SendInvoices(dto);
                     var _PacketResponse = clsPacketResponses.Body.Result.First();
-                    string _uId = _PacketResponse.Uid;
-                    string _refrenceId = _PacketResponse.ReferenceNumber;
 
-                    InvoiceHeader.RefrenceId = _refrenceId;
-                    InvoiceHeader.UId = _uId;
+                    InvoiceHeader.RefrenceId = _PacketResponse.ReferenceNumber;
+                    InvoiceHeader.UId = _PacketResponse.Uid;
                     if (SendAllAuto == false)
                         new winMessageDialog(isConfirm: false, title: "عملیات موفق", message: "صورت حساب با موفقیت در سامانه مودیان ثبت گردید" + Environment.NewLine + "لطفا کارپوشه خود را بررسی و از صحت اطلاعات اطمینان حاصل نمایید", iconPath: "success").ShowDialog();
                 }
@@ -2770,11 +2753,9 @@ namespace SymeNia.AddPages
 
                     var clsPacketResponses = TaxApiService.Instance.TaxApis.SendInvoices(dto);
                     var _PacketResponse = clsPacketResponses.Body.Result.First();
-                    string _uId = _PacketResponse.Uid;
-                    string _refrenceId = _PacketResponse.ReferenceNumber;
 
-                    InvoiceHeader.RefrenceId = _refrenceId;
-                    InvoiceHeader.UId = _uId;
+                    InvoiceHeader.RefrenceId = _PacketResponse.ReferenceNumber;
+                    InvoiceHeader.UId = _PacketResponse.Uid;
                     if (SendAllAuto == false)
                         new winMessageDialog(isConfirm: false, title: "عملیات موفق", message: "صورت حساب با موفقیت در سامانه مودیان ثبت گردید" + Environment.NewLine + "لطفا کارپوشه خود را بررسی و از صحت اطلاعات اطمینان حاصل نمایید", iconPath: "success").ShowDialog();
                 }
@@ -2897,11 +2878,9 @@ namespace SymeNia.AddPages
                 {
                     var clsPacketResponses = TaxApiService.Instance.TaxApis.SendInvoices(dto);
                     var _PacketResponse = clsPacketResponses.Body.Result.First();
-                    string _uId = _PacketResponse.Uid;
-                    string _refrenceId = _PacketResponse.ReferenceNumber;
 
-                    InvoiceHeader.RefrenceId = _refrenceId;
-                    InvoiceHeader.UId = _uId;
+                    InvoiceHeader.RefrenceId = _PacketResponse.ReferenceNumber;
+                    InvoiceHeader.UId = _PacketResponse.Uid;
                     if (SendAllAuto == false)
                         new winMessageDialog(isConfirm: false, title: "عملیات موفق", message: "صورت حساب با موفقیت در سامانه مودیان ثبت گردید" + Environment.NewLine + "لطفا کارپوشه خود را بررسی و از صحت اطلاعات اطمینان حاصل نمایید", iconPath: "success").ShowDialog();
                 }

@@ -77,7 +77,7 @@ namespace SymeNia.MainPages
             {
                 bool showStartEllipsis = true;
                 bool showEndEllipsis = true;
-                var middlePage = (int)(pageCount / 2);
+                var middlePage = pageCount / 2;
                 int startPage = 1;
                 int endPageStart = 5;
                 int startPageRangeMiddle = middlePage - 2;

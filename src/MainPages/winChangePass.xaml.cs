@@ -24,10 +24,8 @@ namespace SymeNia.MainPages
 
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
-            var networkCredential = new NetworkCredential(string.Empty, txtPass.SecurePassword);
-            string newPw = networkCredential.Password;
-            var networkCredential2 = new NetworkCredential(string.Empty, txtRepeatPass.SecurePassword);
-            string confirmPw = networkCredential2.Password;
+            string newPw = new NetworkCredential(string.Empty, txtPass.SecurePassword).Password;
+            string confirmPw = new NetworkCredential(string.Empty, txtRepeatPass.SecurePassword).Password;
 
             if (newPw == confirmPw)
             {

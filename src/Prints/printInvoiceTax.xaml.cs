@@ -139,12 +139,11 @@ namespace SymeNia.Prints
             PrintDialog printDialog = new PrintDialog();
             if (printDialog.ShowDialog() == true)
             {
-                var printElement = PrintArea;
                 PrintTicket ticket = printDialog.PrintTicket;
                 ticket.PageMediaSize = new System.Printing.PageMediaSize(System.Printing.PageMediaSizeName.ISOA4);
                 ticket.PageOrientation = System.Printing.PageOrientation.Landscape;
                 printDialog.PrintTicket = ticket;
-                printDialog.PrintVisual(printElement, "فاکتور رسمی");
+                printDialog.PrintVisual(PrintArea, "فاکتور رسمی");
             }
         }
     }

@@ -148,8 +148,7 @@ namespace SymeNia.Repository
 
         public CompanyModel GetById(int id)
         {
-            CompanyModel com = _db.Company.Find(id);
-            return com;
+            return _db.Company.Find(id);
         }
 
         public bool Insert(CompanyModel com)

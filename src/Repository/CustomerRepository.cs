@@ -189,8 +189,7 @@ namespace SymeNia.Repository
 
         public CustomerModel GetById(long id)
         {
-            CustomerModel cus = _db.Customer.Find(id);
-            return cus;
+            return _db.Customer.Find(id);
         }
 
         public CustomerModel GetByCode(long code)

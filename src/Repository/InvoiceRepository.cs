@@ -18,7 +18,7 @@ namespace SymeNia.Repository
 
         public IEnumerable<InvoiceViewModel.ForExportExcel> GetAllForExportExcel()
         {
-            var list = (from invoice in _db.Invoice
+            return (from invoice in _db.Invoice
                         join customer in _db.Customer on invoice.CustomerCode equals customer.Code
                         orderby invoice.ID descending
                         select new InvoiceViewModel.ForExportExcel
@@ -67,7 +67,6 @@ namespace SymeNia.Repository
                             RefrenceId = invoice.RefrenceId,
                             UId = invoice.UId
                         }).ToList();
-            return list;
         }
 
         public IEnumerable<InvoiceViewModel.ForExportExcel> GetFilteredForExportExcel(string filtertxt,int status)
@@ -136,14 +135,12 @@ namespace SymeNia.Repository
 
         public IEnumerable<InvoiceModel> GetByFilter(string filtertxt)
         {
-            var list = _db.Invoice.Where(i => i.Code.ToString().Contains(filtertxt) || i.TaxId.Contains(filtertxt) || i.Customer.CustomerName.Contains(filtertxt)).ToList();
-            return list;
+            return _db.Invoice.Where(i => i.Code.ToString().Contains(filtertxt) || i.TaxId.Contains(filtertxt) || i.Customer.CustomerName.Contains(filtertxt)).ToList();
         }
 
         public IEnumerable<InvoiceModel> GetByFilterForMarja(string filtertxt)
         {
-            var list = _db.Invoice.Where(i => i.ID.ToString().Contains(filtertxt) || i.Code.ToString().Contains(filtertxt) || i.TaxId.Contains(filtertxt)).ToList();
-            return list;
+            return _db.Invoice.Where(i => i.ID.ToString().Contains(filtertxt) || i.Code.ToString().Contains(filtertxt) || i.TaxId.Contains(filtertxt)).ToList();
         }
 
 
@@ -319,30 +316,25 @@ namespace SymeNia.Repository
 
         public IEnumerable<InvoiceModel> GetAll()
         {
-            var list = _db.Invoice.ToList();
-            return list;
+            return _db.Invoice.ToList();
         }
 
         public InvoiceModel GetById(int id)
         {
-            var item = _db.Invoice.Find(id);
-            return item;
+            return _db.Invoice.Find(id);
         }
         public InvoiceModel GetByTaxId(string taxid)
         {
-            var item = _db.Invoice.FirstOrDefault(i => i.TaxId == taxid);
-            return item;
+            return _db.Invoice.FirstOrDefault(i => i.TaxId == taxid);
         }
         public InvoiceModel GetByRefrence(string refr)
         {
-            var item = _db.Invoice.FirstOrDefault(i => i.RefrenceId == refr);
-            return item;
+            return _db.Invoice.FirstOrDefault(i => i.RefrenceId == refr);
         }
 
         public List<InvoiceModel> GetByDateIjad(string date)
         {
-            var invoicelist = _db.Invoice.Where(i => i.DateIjadInvoice.Substring(0, 10) == date.Substring(0, 10)).ToList();
-            return invoicelist;
+            return _db.Invoice.Where(i => i.DateIjadInvoice.Substring(0, 10) == date.Substring(0, 10)).ToList();
         }
 
         public void UpdateStatusToOk(string date)
@@ -401,7 +393,7 @@ namespace SymeNia.Repository
 
         public InvoiceViewModel.ForExportExcel GetForPrint(int id)
         {
-            var item = (from invoice in _db.Invoice
+            return (from invoice in _db.Invoice
                         join customer in _db.Customer on invoice.CustomerCode equals customer.Code
                         where invoice.ID==id
                         select new InvoiceViewModel.ForExportExcel
@@ -450,7 +442,6 @@ namespace SymeNia.Repository
                             RefrenceId = invoice.RefrenceId,
                             UId = invoice.UId
                         }).First();
-            return item;
         }
 
     }

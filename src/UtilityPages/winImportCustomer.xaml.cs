@@ -191,7 +191,7 @@ namespace SymeNia.UtilityPages
                 win.ShowDialog();
 
                 var mainWindow = (MainWindow)System.Windows.Application.Current.MainWindow;
-                mainWindow.frmMain.NavigationService.Navigate((Uri)null);
+                mainWindow.frmMain.NavigationService.Navigate(null);
                 mainWindow.frmMain.NavigationService.Navigate(new usercontrolCustomer());
                 Close();
             }

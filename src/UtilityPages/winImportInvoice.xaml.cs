@@ -809,7 +809,7 @@ namespace SymeNia.UtilityPages
                                 "لطفا کارپوشه خود را بررسی و از صحت اطلاعات اطمینان حاصل نمایید"
                                 , "success").ShowDialog();
                             MainWindow mw = (MainWindow)Application.Current.MainWindow;
-                            mw.frmMain.NavigationService.Navigate((Uri)null);
+                            mw.frmMain.NavigationService.Navigate(null);
                             mw.frmMain.NavigationService.Navigate(new MainPages.usercontrolInvoice());
                             Close();
                         });

@@ -198,12 +198,9 @@ namespace SymeNia.UtilityPages
                 {
                     await client.DownloadFileTaskAsync(url, zipPath);
 
-                    string appPath2 = AppDomain.CurrentDomain.BaseDirectory;
-                    string zipPath2 = System.IO.Path.Combine(appPath2, "AllStuffId.zip");
-
-                    if (File.Exists(zipPath2))
+                    if (File.Exists(zipPath))
                     {
-                        using (var zip = Ionic.Zip.ZipFile.Read(zipPath2))
+                        using (var zip = Ionic.Zip.ZipFile.Read(zipPath))
                         {
                             foreach (var entry in zip)
                             {
