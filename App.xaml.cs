@@ -13,7 +13,16 @@ namespace SymeNia
         private void Application_Startup(object sender, StartupEventArgs e)
         {
             Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Databases"));
-            new FirstInitDatabase();
+            try
+            {
+                new FirstInitDatabase();
+            }
+            catch (Exception ex)
+            {
+                new MainPages.winMessageDialog(false, "خطا", "خطا در آماده سازی پایگاه داده" + Environment.NewLine + ex.Message, "error").ShowDialog();
+                Shutdown();
+                return;
+            }
 
             windowLogin login = new windowLogin();
             if (login.ShowDialog() != true)

@@ -262,6 +262,8 @@ namespace SymeNia
             }
             catch (Exception)
             {
+                CloseConnection();
+                throw;
             }
         }
 
@@ -452,6 +454,8 @@ namespace SymeNia
             }
             catch (Exception)
             {
+                CloseConnection();
+                throw;
             }
 
             //ایجاد لیست واحد ها

@@ -214,7 +214,8 @@ namespace SymeNia
             }
             catch (Exception)
             {
-
+                CloseConnection();
+                throw;
             }
 
 
