@@ -32,8 +32,7 @@ namespace SymeNia.Repository
             try
             {
                 var p = GetById(id);
-                Delete(p);
-                return true;
+                return Delete(p);
             }
             catch (Exception ex)
             {

@@ -32,8 +32,7 @@ namespace SymeNia.Repository
             try
             {
                 var setting = GetById(id);
-                Delete(setting);
-                return true;
+                return Delete(setting);
             }
             catch (Exception)
             {

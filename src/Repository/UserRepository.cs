@@ -43,8 +43,7 @@ namespace SymeNia.Repository
             try
             {
                 var user = GetById(id);
-                Delete(user);
-                return true;
+                return Delete(user);
             }
             catch (Exception)
             {

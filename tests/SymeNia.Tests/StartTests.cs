@@ -56,6 +56,20 @@ namespace SymeNia.Tests
         }
 
         [Fact]
+        public void DeletingAMissingRowReportsFailure()
+        {
+            using (var unitOfWork = new UnitOfWork("Maindb"))
+            {
+                Assert.False(unitOfWork.UserRepository.DeleteById(99));
+                Assert.False(unitOfWork.ApplicationSettingRepository.DeleteById(99));
+            }
+            using (var unitOfWork = new UnitOfWork("Default"))
+            {
+                Assert.False(unitOfWork.SettingRepository.DeleteById(99));
+            }
+        }
+
+        [Fact]
         public void SecondStartUpdatesOlderDatabases()
         {
             TestDatabase.Execute("Maindb", "DELETE FROM ApplicationSetting WHERE ID = 7");
