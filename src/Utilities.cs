@@ -48,7 +48,7 @@ namespace SymeNia
         public static DateTime ConvertToMiladi(this DateTime date)
         {
             PersianCalendar pc = new PersianCalendar();
-            return pc.ToDateTime(date.Year, date.Month, date.Day, date.Hour, date.Minute, date.Second, DateTime.Now.Millisecond);
+            return pc.ToDateTime(date.Year, date.Month, date.Day, date.Hour, date.Minute, date.Second, date.Millisecond);
         }
         public static DateTime ConvertToMiladiText(string persianDate)
         {
@@ -89,7 +89,7 @@ namespace SymeNia
             PersianCalendar pc = new PersianCalendar();
             return pc.ToDateTime(int.Parse(dr[0]),
                 int.Parse(dr[1]),
-                int.Parse(dr[2]), int.Parse(tm[0]), int.Parse(tm[1]), int.Parse(tm[2]), DateTime.Now.Millisecond);
+                int.Parse(dr[2]), int.Parse(tm[0]), int.Parse(tm[1]), int.Parse(tm[2]), 0);
         }
 
 

@@ -11,8 +11,8 @@ namespace SymeNia.Tests
             Assert.Equal(new DateTime(2024, 3, 20), Utilities.ConvertToMiladiText("1403/01/01").Date);
             Assert.Equal("1403/01/01 08:05:03", new DateTime(2024, 3, 20, 8, 5, 3).ConvertToShamsiText());
 
-            DateTime withTime = Utilities.ConvertToMiladiWithTimeText("1403/01/01 08:05:03");
-            Assert.Equal(new DateTime(2024, 3, 20, 8, 5, 3), withTime.AddMilliseconds(-withTime.Millisecond));
+            Assert.Equal(new DateTime(2024, 3, 20, 8, 5, 3), Utilities.ConvertToMiladiWithTimeText("1403/01/01 08:05:03"));
+            Assert.Equal(new DateTime(2024, 3, 20, 8, 5, 3, 250), new DateTime(1403, 1, 1, 8, 5, 3, 250).ConvertToMiladi());
 
             Assert.Equal("1403/01/01 08:05:03", Utilities.DateWithTimeFormated("1403/1/1 8:5:3"));
 
