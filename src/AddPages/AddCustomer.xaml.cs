@@ -240,14 +240,13 @@ namespace SymeNia.AddPages
                 TaxCollectData.Library.Dto.Content.EconomicCodeModel model = TaxApiService.Instance.TaxApis.GetEconomicCodeInformation(txtCodeEghtesadi.Text.Trim());
                 if (model != null)
                 {
-                    string[] words = model.ToString().Split(new char[] { ',', '{', '}' });
-                    string name = words[1].Split(new char[] { '=' })[1].Trim();
-                    string active = words[2].Split(new char[] { '=' })[1].Trim();
-                    string type = words[3].Split(new char[] { '=' })[1].Trim();
-                    string postal = words[4].Split(new char[] { '=' })[1].Trim();
+                    string name = model.Name?.Trim();
+                    string active = model.Status?.Trim();
+                    string type = model.Type?.Trim();
+                    string postal = model.PostalCode?.Trim();
 
-                    string address = words[5].Split(new char[] { '=' })[1].Trim();
-                    string nationalCode = words[6].Split(new char[] { '=' })[1].Trim();
+                    string address = model.Address?.Trim();
+                    string nationalCode = model.NationalId?.Trim();
                     if (active == "ENABLED" || active == "ACTIVE")
                     {
                         txtName.Text = name;

@@ -849,7 +849,7 @@ namespace SymeNia.AddPages
                         new winMessageDialog(isConfirm: false, title: "اطلاعات", message: "لطفا مقدار تاریخ صدور صورتحساب را وارد نمایید", iconPath: "info").ShowDialog();
                         return false;
                     }
-                    if ((int)cbxMozoo.SelectedValue != 1 && cbxMarja.SelectedValue == null && cbxMarja.Text == null)
+                    if ((int)cbxMozoo.SelectedValue != 1 && cbxMarja.SelectedValue == null && string.IsNullOrEmpty(cbxMarja.Text))
                     {
                         new winMessageDialog(isConfirm: false, title: "اطلاعات", message: "لطفا صورت حساب مرجع را انتخاب نمایید", iconPath: "info").ShowDialog();
                         return false;

@@ -249,7 +249,7 @@ namespace SymeNia.AddPages
 
         private void CalcTala()
         {
-            if (long.Parse(Utilities.ZeroIfEmpty(txtOjratSakht.Text)) > double.Parse(Utilities.ZeroIfEmpty(txtMablagh.Text)))
+            if (double.Parse(Utilities.ZeroIfEmpty(txtOjratSakht.Text)) > double.Parse(Utilities.ZeroIfEmpty(txtMablagh.Text)))
             {
                 winMessageDialog win = new winMessageDialog(false, "هشدار", "مبلغ اجرت ساخت باید کمتر از مبلغ واحد باشد", "warning");
                 win.ShowDialog();

@@ -269,7 +269,7 @@ namespace SymeNia.AddPages
 
             if (showItems)
             {
-                visi = Visibility.Hidden;
+                visi = Visibility.Collapsed;
                 btnShowHideInputs.ToolTip = "نمایش آیتم های اختیاری";
                 icoShowHide.Kind = PackIconMaterialKind.ChevronDown;
             }

@@ -310,12 +310,12 @@ namespace SymeNia.MainPages
                         {
                             Source = _context.CustomerRepository.GetAllForExportExcel().ToList();
                         }
-                        var headerRow = ws.Cells[1, 1, 1, Source[0].GetType().GetProperties().Length];
+                        var headerRow = ws.Cells[1, 1, 1, typeof(CustomerViewModel.ForExportExcel).GetProperties().Length];
 
                         int col = 1;
-                        foreach (PropertyInfo pr in Source[0].GetType().GetProperties())
+                        foreach (PropertyInfo pr in typeof(CustomerViewModel.ForExportExcel).GetProperties())
                         {
-                            ws.Cells[1, col].Value = Utilities.GetDisplayName(Source[0], pr.Name);
+                            ws.Cells[1, col].Value = Utilities.GetDisplayName<CustomerViewModel.ForExportExcel>(null, pr.Name);
                             col++;
                         }
                         int row = 2;

@@ -468,12 +468,12 @@ namespace SymeNia.MainPages
                             listRow = unit.InvoiceRepository.GetAllForExportExcel().ToList();
                         }
                         //Header of table  
-                        ExcelRange initialRange =  ws.Cells[1, 1, 1, listRow[0].GetType().GetProperties().Length];
+                        ExcelRange initialRange =  ws.Cells[1, 1, 1, typeof(InvoiceViewModel.ForExportExcel).GetProperties().Length];
                         
                         int index = 1;
-                        foreach (PropertyInfo prop in listRow[0].GetType().GetProperties())
+                        foreach (PropertyInfo prop in typeof(InvoiceViewModel.ForExportExcel).GetProperties())
                         {
-                            ws.Cells[1, index].Value = listRow[0].GetDisplayName(prop.Name);
+                            ws.Cells[1, index].Value = Utilities.GetDisplayName<InvoiceViewModel.ForExportExcel>(null, prop.Name);
                             index += 1;
                         }
                         //Body of table  

@@ -270,11 +270,11 @@ namespace SymeNia.MainPages
                         {
                             list = dbCtx.KalaRepository.GetAllForExportExcel().ToList();
                         }
-                        ExcelRange rows = worksheet.Cells[1, 1, 1, list[0].GetType().GetProperties().Length];
+                        ExcelRange rows = worksheet.Cells[1, 1, 1, typeof(KalaViewModel.ForExportExcel).GetProperties().Length];
                         var columnIndex = 1;
-                        foreach (var property in list[0].GetType().GetProperties())
+                        foreach (var property in typeof(KalaViewModel.ForExportExcel).GetProperties())
                         {
-                            worksheet.Cells[1, columnIndex].Value = Utilities.GetDisplayName<KalaViewModel.ForExportExcel>(list[0], property.Name);
+                            worksheet.Cells[1, columnIndex].Value = Utilities.GetDisplayName<KalaViewModel.ForExportExcel>(null, property.Name);
                             columnIndex++;
                         }
                         var rowIndex = 2;
