@@ -31,6 +31,7 @@ namespace SymeNia.UtilityPages
             btnSave.IsEnabled = false;
             lblPleaseWait.Visibility = System.Windows.Visibility.Collapsed;
             btnSaveTemplate.Visibility = System.Windows.Visibility.Collapsed;
+            Closed += (s, e) => excelPackage?.Dispose();
         }
 
         private void Border_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -68,6 +69,7 @@ namespace SymeNia.UtilityPages
                     var selectedFileName = openFileDialog.FileName;
                     await Task.Run(() =>
                     {
+                        excelPackage?.Dispose();
                         excelPackage = new ExcelPackage(new FileInfo(selectedFileName));
                         excelPackage.Compatibility.IsWorksheets1Based = true;
                     });
@@ -97,7 +99,6 @@ namespace SymeNia.UtilityPages
             finally
             {
                 btnSelectFile.IsEnabled = true;
-                btnSave.IsEnabled = true;
                 cbxSheet.IsEnabled = true;
                 lblPleaseWait.Visibility = System.Windows.Visibility.Collapsed;
             }
@@ -150,7 +151,9 @@ namespace SymeNia.UtilityPages
                     }
                 }
 
-                await this.Dispatcher.InvokeAsync(() =>
+                int codeIndex = cbxCode.SelectedIndex, nameIndex = cbxName.SelectedIndex, kindIndex = cbxKind.SelectedIndex, nationalCodeIndex = cbxNationalCode.SelectedIndex, codeEghtesadiIndex = cbxCodeEghtesadi.SelectedIndex;
+                int postalCodeIndex = cbxPostalCode.SelectedIndex, tellIndex = cbxTell.SelectedIndex, addressIndex = cbxAddress.SelectedIndex, codeShobeIndex = cbxCodeShobe.SelectedIndex, passportIdIndex = cbxPassportId.SelectedIndex;
+                await Task.Run(() =>
                 {
                     using (UnitOfWork uow = new UnitOfWork(AppSetting.DbName))
                     {
@@ -161,25 +164,25 @@ namespace SymeNia.UtilityPages
 
                             var item = new CustomerModel
                             {
-                                ID = cbxCode.SelectedIndex == 0 ? endFreeCode : (row[cbxCode.SelectedIndex - 1]?.ToString().ToLong()).GetValueOrDefault(),
-                                Code = cbxCode.SelectedIndex == 0 ? endFreeCode : (row[cbxCode.SelectedIndex - 1]?.ToString().ToLong()).GetValueOrDefault(),
-                                CharName = row[cbxName.SelectedIndex - 1]?.ToString().SubstringSafe(0, 1),
+                                ID = codeIndex == 0 ? endFreeCode : (row[codeIndex - 1]?.ToString().ToLong()).GetValueOrDefault(),
+                                Code = codeIndex == 0 ? endFreeCode : (row[codeIndex - 1]?.ToString().ToLong()).GetValueOrDefault(),
+                                CharName = row[nameIndex - 1]?.ToString().SubstringSafe(0, 1),
                                 BgColor = colorsList[rand.Next(colorsList.Count)],
-                                CustomerName = row[cbxName.SelectedIndex - 1]?.ToString(),
-                                Kind = cbxKind.SelectedIndex == 0 ? 1 : (row[cbxKind.SelectedIndex - 1] == null ? null : Utilities.OneIfEmpty(row[cbxKind.SelectedIndex - 1].ToString()).ToInt()) ?? 1,
-                                NationalCode = cbxNationalCode.SelectedIndex == 0 ? "" : row[cbxNationalCode.SelectedIndex - 1]?.ToString() ?? "",
-                                CodeEghtesadi = cbxCodeEghtesadi.SelectedIndex == 0 ? "" : row[cbxCodeEghtesadi.SelectedIndex - 1]?.ToString() ?? "",
-                                CodePosti = cbxPostalCode.SelectedIndex == 0 ? "" : row[cbxPostalCode.SelectedIndex - 1]?.ToString() ?? "",
-                                Tell = cbxTell.SelectedIndex == 0 ? "" : row[cbxTell.SelectedIndex - 1]?.ToString() ?? "",
-                                Address = cbxAddress.SelectedIndex == 0 ? "" : row[cbxAddress.SelectedIndex - 1]?.ToString() ?? "",
-                                CodeShobe = cbxCodeShobe.SelectedIndex == 0 ? "" : row[cbxCodeShobe.SelectedIndex - 1]?.ToString() ?? "",
-                                PassportId = cbxPassportId.SelectedIndex == 0 ? "" : row[cbxPassportId.SelectedIndex - 1]?.ToString() ?? "",
+                                CustomerName = row[nameIndex - 1]?.ToString(),
+                                Kind = kindIndex == 0 ? 1 : (row[kindIndex - 1] == null ? null : Utilities.OneIfEmpty(row[kindIndex - 1].ToString()).ToInt()) ?? 1,
+                                NationalCode = nationalCodeIndex == 0 ? "" : row[nationalCodeIndex - 1]?.ToString() ?? "",
+                                CodeEghtesadi = codeEghtesadiIndex == 0 ? "" : row[codeEghtesadiIndex - 1]?.ToString() ?? "",
+                                CodePosti = postalCodeIndex == 0 ? "" : row[postalCodeIndex - 1]?.ToString() ?? "",
+                                Tell = tellIndex == 0 ? "" : row[tellIndex - 1]?.ToString() ?? "",
+                                Address = addressIndex == 0 ? "" : row[addressIndex - 1]?.ToString() ?? "",
+                                CodeShobe = codeShobeIndex == 0 ? "" : row[codeShobeIndex - 1]?.ToString() ?? "",
+                                PassportId = passportIdIndex == 0 ? "" : row[passportIdIndex - 1]?.ToString() ?? "",
                                 Status = 1
 
                             };
                             uow.CustomerRepository.Insert(item);
 
-                            if (cbxCode.SelectedIndex == 0)
+                            if (codeIndex == 0)
                                 endFreeCode++;
                         }
 
@@ -332,6 +335,7 @@ namespace SymeNia.UtilityPages
             if (cbxSheet.SelectedIndex < 0) return;
 
             lblPleaseWait.Visibility = System.Windows.Visibility.Visible;
+            btnSave.IsEnabled = false;
 
             datagridCustomer.ItemsSource = null;
             datagridCustomer.Items.Clear();
@@ -366,6 +370,7 @@ namespace SymeNia.UtilityPages
                         tempHeaders.Add(worksheet.Cells[1, col]?.Text ?? $"Column{col}");
                     }
                 });
+                if (selectedSheetIndex != cbxSheet.SelectedIndex + 1) return; // a later sheet selection owns the grid
 
                 // Clear existing columns and items
                 datagridCustomer.Columns.Clear();
@@ -398,7 +403,7 @@ namespace SymeNia.UtilityPages
                     var column = new DataGridTextColumn
                     {
                         Header = header,
-                        Binding = new System.Windows.Data.Binding($"[{tempHeaders.IndexOf(header)}]"),
+                        Binding = new System.Windows.Data.Binding($"[{datagridCustomer.Columns.Count}]"), // columns added so far = this header's index, even when headers repeat
                         MinWidth = 100
                     };
                     datagridCustomer.Columns.Add(column);
@@ -432,6 +437,7 @@ namespace SymeNia.UtilityPages
                 datagridCustomer.ItemsSource = dataSource;
 
                 ReadTemplateExcel();
+                btnSave.IsEnabled = true;
             }
             catch (Exception ex)
             {

@@ -23,6 +23,7 @@ namespace SymeNia.UtilityPages
         public winImportInvoice()
         {
             InitializeComponent();
+            Closed += (s, e) => excelPackage?.Dispose();
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
@@ -100,6 +101,7 @@ namespace SymeNia.UtilityPages
                     {
                         try
                         {
+                            excelPackage?.Dispose();
                             excelPackage = new ExcelPackage(new System.IO.FileInfo(selectedFileName));
                             excelPackage.Compatibility.IsWorksheets1Based = true;
                             var numberOfSheets = excelPackage.Workbook.Worksheets.Count;
@@ -128,7 +130,6 @@ namespace SymeNia.UtilityPages
                             this.Dispatcher.Invoke(() =>
                             {
                                 btnSelectFile.IsEnabled = true;
-                                btnSave.IsEnabled = true;
                                 cbxSheet.IsEnabled = true;
                                 lblPleaseWait.Visibility = Visibility.Collapsed;
 
@@ -150,6 +151,7 @@ namespace SymeNia.UtilityPages
         {
             if (cbxSheet.SelectedIndex < 0) return;
             lblPleaseWait.Visibility = Visibility.Visible;
+            btnSave.IsEnabled = false;
             int selectedSheet = cbxSheet.SelectedIndex + 1;
             datagridInvoice.ItemsSource = null;
             datagridInvoice.Items.Clear();
@@ -158,7 +160,7 @@ namespace SymeNia.UtilityPages
             {
                 try
                 {
-                    dataSource.Clear();
+                    List<object[]> tempDataSource = new List<object[]>();
                     var worksheet = excelPackage.Workbook.Worksheets[selectedSheet];
                     // Extract data
                     for (int row = 2; row <= worksheet.Dimension.End.Row; row++)
@@ -169,11 +171,12 @@ namespace SymeNia.UtilityPages
                             var cell = worksheet.Cells[row, col];
                             rowData.Add(string.IsNullOrWhiteSpace(cell.Text) ? null : cell.Value);
                         }
-                        dataSource.Add(rowData.ToArray());
+                        tempDataSource.Add(rowData.ToArray());
                     }
                     var headerRow = worksheet.Cells[1, 1, 1, worksheet.Dimension.End.Column];
                     this.Dispatcher.Invoke(() =>
                     {
+                        if (selectedSheet != cbxSheet.SelectedIndex + 1) return; // a later sheet selection owns the grid
                         datagridInvoice.Columns.Clear();
                         ClearAndResetComboBoxes();
                         foreach (var headerCell in headerRow)
@@ -188,9 +191,11 @@ namespace SymeNia.UtilityPages
                             AddHeaderToComboBoxes(headerCell.Text);
                         }
                         SetComboBoxesDefaultSelection();
+                        dataSource = tempDataSource;
                         datagridInvoice.ItemsSource = dataSource;
                         lblPleaseWait.Visibility = Visibility.Collapsed;
                         ReadTemplateExcel();
+                        btnSave.IsEnabled = true;
                     });
                 }
                 catch (Exception ex)
@@ -576,8 +581,9 @@ namespace SymeNia.UtilityPages
             }
             if (cbxKootazhDateInvoice.Visibility == Visibility.Visible)
             {
-                string kootazhDateValue = GetValueByInvoice(cbxKootazhDateInvoice.SelectedIndex - 1, numInvoice).ToString();
-                kootazhDateValue = Utilities.DateFormated(kootazhDateValue);
+                string kootazhDateValue = GetValueByInvoice(cbxKootazhDateInvoice.SelectedIndex - 1, numInvoice)?.ToString();
+                if (kootazhDateValue != null)
+                    kootazhDateValue = Utilities.DateFormated(kootazhDateValue);
                 formInvoice.txtKootazhDate.Text = kootazhDateValue != null ? kootazhDateValue.ToString() : "";
             }
             if (cbxTax17Invoice.Visibility == Visibility.Visible)

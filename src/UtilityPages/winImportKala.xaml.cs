@@ -25,6 +25,7 @@ namespace SymeNia.UtilityPages
             btnSave.IsEnabled = false;
             lblPleaseWait.Visibility = Visibility.Hidden;
             btnSaveTemplate.Visibility = Visibility.Hidden;
+            Closed += (s, e) => excelPackage?.Dispose();
         }
 
         #region Page Control
@@ -63,6 +64,7 @@ namespace SymeNia.UtilityPages
                     {
                         await Task.Run(() =>
                         {
+                            excelPackage?.Dispose();
                             excelPackage = new ExcelPackage(new System.IO.FileInfo(selectedFileName));
                             excelPackage.Compatibility.IsWorksheets1Based = true;
                         });
@@ -79,7 +81,6 @@ namespace SymeNia.UtilityPages
                     finally
                     {
                         btnSelectFile.IsEnabled = true;
-                        btnSave.IsEnabled = true;
                         cbxSheet.IsEnabled = true;
                         lblPleaseWait.Visibility = Visibility.Hidden;
                     }
@@ -106,7 +107,10 @@ namespace SymeNia.UtilityPages
                 txtButtonSave.Text = "در حال ذخیره اطلاعات ...";
                 btnSave.IsEnabled = false;
                 lblPleaseWait.Visibility = Visibility.Visible;
-                await this.Dispatcher.InvokeAsync(() =>
+                int codeIndex = cbxCode.SelectedIndex, nameIndex = cbxName.SelectedIndex, idTaxIndex = cbxIdTax.SelectedIndex, kindIndex = cbxKind.SelectedIndex, vahedIndex = cbxVahed.SelectedIndex;
+                int taxIndex = cbxTax.SelectedIndex, nerkhVojoohIndex = cbxNerkhSaierVojooh.SelectedIndex, vojoohIndex = cbxSaierVojooh.SelectedIndex, nerkhMaliatIndex = cbxNerkhSaierMaliat.SelectedIndex, maliatIndex = cbxSaierMaliat.SelectedIndex;
+                using (UnitOfWork unitOfWork = new(AppSetting.DbName))
+                await Task.Run(() =>
                 {
                     foreach (var d in dataSource)
                     {
@@ -114,28 +118,25 @@ namespace SymeNia.UtilityPages
                         string randomColor = colorsList[randomIndex];
                         KalaModel kala = new()
                         {
-                            ID = cbxCode.SelectedIndex != 0 ? long.Parse(d[cbxCode.SelectedIndex - 1]?.ToString() ?? "0") : endFreeCode,
-                            Code = cbxCode.SelectedIndex != 0 ? long.Parse(d[cbxCode.SelectedIndex - 1]?.ToString() ?? "0") : endFreeCode,
-                            CharName = d[cbxName.SelectedIndex - 1]?.ToString()?.Substring(0, 1) ?? "",
+                            ID = codeIndex != 0 ? long.Parse(d[codeIndex - 1]?.ToString() ?? "0") : endFreeCode,
+                            Code = codeIndex != 0 ? long.Parse(d[codeIndex - 1]?.ToString() ?? "0") : endFreeCode,
+                            CharName = d[nameIndex - 1]?.ToString()?.Substring(0, 1) ?? "",
                             BgColor = randomColor,
-                            TaxId = d[cbxIdTax.SelectedIndex - 1]?.ToString() ?? "",
-                            KalaName = d[cbxName.SelectedIndex - 1]?.ToString() ?? "",
-                            Kind = cbxKind.SelectedIndex == 0 ? 1 : int.Parse(d[cbxKind.SelectedIndex - 1] == null ? null : Utilities.OneIfEmpty(d[cbxKind.SelectedIndex - 1].ToString())),
-                            Vahed = cbxVahed.SelectedIndex == 0 ? 1627 : int.Parse(d[cbxVahed.SelectedIndex - 1] == null ? null : Utilities.VahedCodeIfEmpty(d[cbxVahed.SelectedIndex - 1].ToString())),
-                            NerkhArzesh = cbxTax.SelectedIndex == 0 ? 0 : double.Parse(d[cbxTax.SelectedIndex - 1] == null ? null : Utilities.ZeroIfEmpty(d[cbxTax.SelectedIndex - 1].ToString())),
-                            NerkhVojooh = cbxNerkhSaierVojooh.SelectedIndex == 0 ? 0 : double.Parse(d[cbxNerkhSaierVojooh.SelectedIndex - 1] == null ? null : Utilities.ZeroIfEmpty(d[cbxNerkhSaierVojooh.SelectedIndex - 1].ToString())),
-                            MozooVojooh = cbxSaierVojooh.SelectedIndex != 0 ? d[cbxSaierVojooh.SelectedIndex - 1]?.ToString() ?? "" : "",
-                            NerkhSaierMaliat = cbxNerkhSaierMaliat.SelectedIndex == 0 ? 0 : double.Parse(d[cbxNerkhSaierMaliat.SelectedIndex - 1] == null ? null : Utilities.ZeroIfEmpty(d[cbxNerkhSaierMaliat.SelectedIndex - 1].ToString())),
-                            MozooSaierMaliat = cbxSaierMaliat.SelectedIndex != 0 ? d[cbxSaierMaliat.SelectedIndex - 1]?.ToString() ?? "" : "",
+                            TaxId = d[idTaxIndex - 1]?.ToString() ?? "",
+                            KalaName = d[nameIndex - 1]?.ToString() ?? "",
+                            Kind = kindIndex == 0 ? 1 : int.Parse(d[kindIndex - 1] == null ? null : Utilities.OneIfEmpty(d[kindIndex - 1].ToString())),
+                            Vahed = vahedIndex == 0 ? 1627 : int.Parse(d[vahedIndex - 1] == null ? null : Utilities.VahedCodeIfEmpty(d[vahedIndex - 1].ToString())),
+                            NerkhArzesh = taxIndex == 0 ? 0 : double.Parse(d[taxIndex - 1] == null ? null : Utilities.ZeroIfEmpty(d[taxIndex - 1].ToString())),
+                            NerkhVojooh = nerkhVojoohIndex == 0 ? 0 : double.Parse(d[nerkhVojoohIndex - 1] == null ? null : Utilities.ZeroIfEmpty(d[nerkhVojoohIndex - 1].ToString())),
+                            MozooVojooh = vojoohIndex != 0 ? d[vojoohIndex - 1]?.ToString() ?? "" : "",
+                            NerkhSaierMaliat = nerkhMaliatIndex == 0 ? 0 : double.Parse(d[nerkhMaliatIndex - 1] == null ? null : Utilities.ZeroIfEmpty(d[nerkhMaliatIndex - 1].ToString())),
+                            MozooSaierMaliat = maliatIndex != 0 ? d[maliatIndex - 1]?.ToString() ?? "" : "",
                             Status = 1,
                         };
-                        using (UnitOfWork unitOfWork = new(AppSetting.DbName))
-                        {
-                            unitOfWork.KalaRepository.Insert(kala);
-                            unitOfWork.KalaRepository.Save();
-                        }
+                        unitOfWork.KalaRepository.Insert(kala);
                         endFreeCode++;
                     }
+                    unitOfWork.KalaRepository.Save();
                 });
                 btnSave.IsEnabled = true;
                 txtButtonSave.Text = "انتقال اطلاعات به کالا";
@@ -342,15 +343,16 @@ namespace SymeNia.UtilityPages
         {
             if (cbxSheet.SelectedIndex < 0) return;
             lblPleaseWait.Visibility = Visibility.Visible;
+            btnSave.IsEnabled = false;
             // پاک کردن دیتاگرید
             datagridKala.ItemsSource = null;
             datagridKala.Items.Clear();
             int selectedSheet = cbxSheet.SelectedIndex + 1;
             try
             {
+                List<object[]> tempDataSource = new List<object[]>();
                 await Task.Run(() =>
                 {
-                    dataSource.Clear();
                     var worksheet = excelPackage.Workbook.Worksheets[selectedSheet];
 
                     for (int i = 2; i <= worksheet.Dimension.End.Row; i++)
@@ -361,9 +363,10 @@ namespace SymeNia.UtilityPages
                             var cell = worksheet.Cells[i, j];
                             rowData.Add(string.IsNullOrWhiteSpace(cell?.Text) ? null : cell.Value);
                         }
-                        dataSource.Add(rowData.ToArray());
+                        tempDataSource.Add(rowData.ToArray());
                     }
                 });
+                if (selectedSheet != cbxSheet.SelectedIndex + 1) return; // a later sheet selection owns the grid
                 var headerRow = excelPackage.Workbook.Worksheets[selectedSheet].Cells[1, 1, 1, excelPackage.Workbook.Worksheets[selectedSheet].Dimension.End.Column];
 
                 datagridKala.Columns.Clear();
@@ -408,8 +411,10 @@ namespace SymeNia.UtilityPages
                 {
                     comboBox.SelectedIndex = 0;
                 }
+                dataSource = tempDataSource;
                 datagridKala.ItemsSource = dataSource;
                 ReadTemplateExcel();
+                btnSave.IsEnabled = true;
             }
             catch (Exception ex)
             {

@@ -26,6 +26,7 @@ namespace SymeNia.UtilityPages
             btnSave.IsEnabled = false;
             lblPleaseWait.Visibility = Visibility.Collapsed;
             btnSaveTemplate.Visibility = Visibility.Collapsed;
+            Closed += (s, e) => excelPackage?.Dispose();
         }
 
         private void Border_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -62,6 +63,7 @@ namespace SymeNia.UtilityPages
                 {
                     try
                     {
+                        excelPackage?.Dispose();
                         excelPackage = new ExcelPackage(new System.IO.FileInfo(selectedFileName));
                         excelPackage.Compatibility.IsWorksheets1Based = true;
                         int numberOfSheets = excelPackage.Workbook.Worksheets.Count;
@@ -76,7 +78,6 @@ namespace SymeNia.UtilityPages
                             }
 
                             btnSelectFile.IsEnabled = true;
-                            btnSave.IsEnabled = true;
                             cbxSheet.IsEnabled = true;
                             lblPleaseWait.Visibility = Visibility.Collapsed;
                             cbxSheet.SelectedIndex = 0;
@@ -90,7 +91,6 @@ namespace SymeNia.UtilityPages
                             new winMessageDialog(false, "خطا", "خطای فایل اکسل" + Environment.NewLine + "!لطفا فایل اکسل بسته باشد" + Environment.NewLine + ex.Message, "error") { ShowInTaskbar = false, Owner = Application.Current.MainWindow }.ShowDialog();
 
                             btnSelectFile.IsEnabled = true;
-                            btnSave.IsEnabled = true;
                             cbxSheet.IsEnabled = true;
                             lblPleaseWait.Visibility = Visibility.Collapsed;
                             cbxSheet.SelectedIndex = 0;
@@ -213,6 +213,7 @@ namespace SymeNia.UtilityPages
                 return;
 
             lblPleaseWait.Visibility = Visibility.Visible;
+            btnSave.IsEnabled = false;
             int selectedSheet = cbxSheet.SelectedIndex + 1;
 
             datagridKala.ItemsSource = null;
@@ -222,7 +223,7 @@ namespace SymeNia.UtilityPages
             {
                 try
                 {
-                    dataSource.Clear();
+                    List<object[]> tempDataSource = new List<object[]>();
                     ExcelWorksheet worksheet = excelPackage.Workbook.Worksheets[selectedSheet];
 
                     for (int row = 2; row <= worksheet.Dimension.End.Row; row++)
@@ -235,13 +236,14 @@ namespace SymeNia.UtilityPages
                             // شرط اضافه برای بررسی خالی بودن سلول
                             rowValues.Add(string.IsNullOrWhiteSpace(cell?.Text) ? null : cell.Value);
                         }
-                        dataSource.Add(rowValues.ToArray());
+                        tempDataSource.Add(rowValues.ToArray());
                     }
 
                     ExcelRange headerRow = worksheet.Cells[1, 1, 1, worksheet.Dimension.End.Column];
 
                     this.Dispatcher.Invoke(() =>
                     {
+                        if (selectedSheet != cbxSheet.SelectedIndex + 1) return; // a later sheet selection owns the grid
                         datagridKala.Columns.Clear();
                         cbxTaxId.Items.Clear();
                         cbxStatus.Items.Clear();
@@ -261,9 +263,11 @@ namespace SymeNia.UtilityPages
                         }
                         cbxTaxId.SelectedIndex = 0;
                         cbxStatus.SelectedIndex = 0;
+                        dataSource = tempDataSource;
                         datagridKala.ItemsSource = dataSource;
                         lblPleaseWait.Visibility = Visibility.Collapsed;
                         ReadTemplateExcel();
+                        btnSave.IsEnabled = true;
                     });
                 }
                 catch (Exception ex)
