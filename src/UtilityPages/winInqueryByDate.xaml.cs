@@ -94,9 +94,13 @@ namespace SymeNia.UtilityPages
                 }              
                 Close();
             }
-            catch(Exception)
+            catch(Exception ex) when (ex is FormatException || ex is OverflowException)
             {
                 new winMessageDialog(false, "خطا", "تاریخ و زمان وارد شده نامعتبر است لطفا دوباره سعی کنید", "error").ShowDialog();
+            }
+            catch (Exception ex)
+            {
+                new winMessageDialog(false, "خطا", "بروزرسانی وضعیت صورتحساب ها با خطا مواجه شد" + Environment.NewLine + ex.Message, "error").ShowDialog();
             }
 
         }

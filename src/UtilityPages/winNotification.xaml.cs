@@ -55,6 +55,7 @@ namespace SymeNia.UtilityPages
             timer.Interval = TimeSpan.FromSeconds(0.1);
             timer.Tick += Timer_Tick;
             timer.Start();
+            Closed += (s, a) => timer.Stop();
         }
 
         //شمارش زمان فاصله، بسته شدن پنجره اخطار

@@ -53,6 +53,8 @@ namespace SymeNia.UtilityPages
 
                 client.DownloadProgressChanged += (s, ee) =>
                 {
+                    prgbarDownload.IsIndeterminate = ee.TotalBytesToReceive <= 0; // no content length: size unknown
+                    if (prgbarDownload.IsIndeterminate) return;
                     double percent = (double)ee.BytesReceived / ee.TotalBytesToReceive * 100;
                     prgbarDownload.Value = percent;
                     lblPercent.Text = "% " + percent.ToString("#.##");
